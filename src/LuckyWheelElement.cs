@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class LuckyWheelElement : MonoBehaviour
+{
+    public Text text;
+    Animator animator;
+
+    [HideInInspector] public VehicleSkin carData;
+    [HideInInspector] public PowerUp powerUp;
+
+    bool isCar;
+    public Transform carParent;
+
+    void Awake()
+    {
+        animator = GetComponent<Animator>();
+    }
+
+    public void Setup(VehicleSkin data)
+    {
+        isCar = true;
+        carData = data;
+        text.text = data.carName;
+
+        var model = Instantiate(carData.model, carParent);
+        GameLogic.SetLayerRecursively(gameObject, 5);
+    }
+
+    public void ClearModel()
+    {
+        foreach(Transform child in carParent)
+        {
+            Destroy(child.gameObject);
+        }
+    }
+
+    public void Setup(PowerUp powerUp)
+    {
+        isCar = false;
+        this.powerUp = powerUp;
+        text.text = powerUp.ToString();
+    }
+
+    public void Activate()
+    {
+        animator.SetTrigger("activate");
+    }
+
+    public void Deactivate()
+    {
+        animator.SetTrigger("deactivate");
+    }
+
+    void Update()
+    {
+        
+    }
+}
