@@ -411,7 +411,7 @@ public class Garage : MenuScreen {
     }
 
     int GetIndex(VehicleSkin skin) {
-        if (skin.homeLocation == Location.Random) {
+        if (skin.homeLocation == Location.None) {
             return 0;
         }
         else if (skin.homeLocation == Location.NewYork) {

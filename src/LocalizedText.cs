@@ -27,7 +27,7 @@ public class LocalizedText : MonoBehaviour {
 			text.text = LocalizationManager.instance.GetLocalizedValue(targetText, targetVars);
 		}
 	}
-	public void SetText(string inputText, string[] vars = null) {
+	public void SetText(string inputText, params string[] vars) {
 		if (LocalizationManager.instance.IsReady() && text) {
 			text.text = LocalizationManager.instance.GetLocalizedValue(inputText, vars);
 		} else {

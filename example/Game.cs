@@ -1,0 +1,124 @@
+// Plays the scene the way a player would: buttons, presses, keys, waiting and the developer console, and prints
+// what the screen shows after each command.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Game
+{
+    public const string SceneName = "Game";
+
+    public static string Start()
+    {
+        StandIn.RegisterScene(SceneName, GameScene.Build);
+        StandIn.LoadScene(SceneName);
+        StandIn.Step(2);
+        return Screen();
+    }
+
+    public static string Run(string command)
+    {
+        string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        string rest = string.Join(" ", words.Skip(1));
+        switch (words[0])
+        {
+            case "click": Click(words[1], words.Skip(2).ToArray()); StandIn.Step(); break;
+            case "press": Press(rest, true); break;
+            case "release": Press(rest, false); break;
+            case "tap": Press(rest, true); Press(rest, false); break;
+            case "hold":
+                Press(string.Join(" ", words.Skip(2)), true);
+                StandIn.Wait(float.Parse(words[1]));
+                Press(string.Join(" ", words.Skip(2)), false);
+                break;
+            case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); StandIn.Step(); break;
+            case "wait": StandIn.Wait(float.Parse(rest)); break;
+            case "console":
+                Transform rows = Rennotra.Console.instance.content;
+                int before = rows.childCount;
+                Rennotra.Console.instance.Submit(rest);
+                StandIn.Step();
+                var output = new StringBuilder();
+                for (int i = Math.Min(before, rows.childCount); i < rows.childCount; i++)
+                    output.Append("  console: ").Append(rows.GetChild(i).GetComponent<ConsoleLogEntry>().textField.text).Append('\n');
+                return output + Screen();
+            default: return "Unknown command: " + words[0] + "\n";
+        }
+        return Screen();
+    }
+
+    static Vector2 pointer = new Vector2(UnityEngine.Screen.width * 0.5f, UnityEngine.Screen.height * 0.5f);
+
+    static void Press(string side, bool down)
+    {
+        if (side == "left") pointer.x = UnityEngine.Screen.width * 0.25f;
+        else if (side == "right") pointer.x = UnityEngine.Screen.width * 0.75f;
+        StandIn.SetPointer(pointer, down);
+        StandIn.Step();
+    }
+
+    // click <Component>[#n].<Method> [arguments]: calls that public method on the n-th active such component.
+    static void Click(string target, string[] args)
+    {
+        int dot = target.LastIndexOf('.');
+        string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
+        int index = 0;
+        int hash = typeName.IndexOf('#');
+        if (hash >= 0)
+        {
+            index = int.Parse(typeName.Substring(hash + 1));
+            typeName = typeName.Substring(0, hash);
+        }
+        Type type = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(MonoBehaviour).Assembly.GetTypes())
+            .First(t => t.FullName == typeName || t.Name == typeName);
+        Component component = Active(type).ElementAt(index);
+        MethodInfo method = type.GetMethods().First(m => m.Name == methodName
+            && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
+        object result = method.Invoke(component, values);
+        if (result is IEnumerator routine)
+        {
+            ((MonoBehaviour)component).StartCoroutine(routine);
+        }
+    }
+
+    static object Convert(string value, Type type)
+    {
+        if (type.IsEnum) return Enum.Parse(type, value, true);
+        return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    static IEnumerable<Component> Active(Type type)
+    {
+        return UnityEngine.Object.FindObjectsOfType(type).Cast<Component>().Where(c => c.gameObject.activeInHierarchy);
+    }
+
+    public static string Screen()
+    {
+        var text = new StringBuilder();
+        text.Append("screens: ").Append(string.Join(", ", MenuScreen.screens.Where(s => s && s.open).Select(s => s.name))).Append('\n');
+        foreach (Text label in Active(typeof(Text)).Cast<Text>().Where(t => !string.IsNullOrWhiteSpace(t.text) && !t.GetComponentInParent<Rennotra.Console>()))
+        {
+            text.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
+        }
+        if (The.player && (GameLogic.gameState == GameState.InGame || GameLogic.gameState == GameState.Revive))
+        {
+            Vector3 car = The.player.transform.position;
+            text.AppendFormat("car {0} at z {1:0.0} x {2:0.00}, speed {3:0.0}, {4}, cars left {5}, ${6}\n",
+                The.player.skin ? The.player.skin.carName : "?", car.z, car.x, Var.carSpeed, The.player.state, GameLogic.parkingsLeft, Var.score);
+            foreach (ParkingSpot spot in The.world.activeParkingSpots.Where(s => s && s.transform.position.z > car.z - 2)
+                .OrderBy(s => s.transform.position.z).Take(6))
+            {
+                Vector3 pos = spot.transform.position;
+                text.AppendFormat("  spot {0} {1:+0.0;-0.0} m: {2}{3}\n", pos.x < 0 ? "left " : "right", pos.z - car.z,
+                    spot.type, spot.parked ? ", taken" : ", free");
+            }
+        }
+        return text.ToString();
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FillBar : MonoBehaviour
+{
+    public Image fill;
+
+    public void SetValue(float value)
+    {
+        fill.fillAmount = Mathf.Clamp01(value);
+    }
+}

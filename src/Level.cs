@@ -1,0 +1,4 @@
+public static class Level
+{
+    public enum State { Current, Completed }
+}

@@ -1,0 +1,81 @@
+// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with serialised persistent calls
+// (target + public method name, remapped by Instantiate like any serialised Object reference) and runtime listeners.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine.Events
+{
+    public delegate void UnityAction();
+    public delegate void UnityAction<T0>(T0 arg0);
+
+    [Serializable]
+    public class PersistentCall
+    {
+        public Object target;
+        public string methodName;
+    }
+
+    [Serializable]
+    public abstract class UnityEventBase
+    {
+        [SerializeField] private List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
+
+        // Stand-in only: what the inspector does when a scene wires a button to a method.
+        public void AddPersistentListener(Object target, string methodName)
+        {
+            (m_PersistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, methodName = methodName });
+        }
+
+        // Calls each persistent method on a live target: one taking the argument's type when given one, else one without parameters.
+        protected void InvokePersistent(object[] args, Type argType)
+        {
+            if (m_PersistentCalls == null) return;
+            foreach (var call in m_PersistentCalls.ToArray())
+            {
+                if (call == null || call.target == null || string.IsNullOrEmpty(call.methodName)) continue;
+                Type t = call.target.GetType();
+                MethodInfo m = argType != null ? t.GetMethod(call.methodName, BindingFlags.Public | BindingFlags.Instance, null, new[] { argType }, null) : null;
+                object[] pass = args;
+                if (m == null) { m = t.GetMethod(call.methodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null); pass = null; }
+                if (m == null) { Debug.LogWarning("UnityEvent: no public method " + t.Name + "." + call.methodName); continue; }
+                try { m.Invoke(call.target, pass); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
+            }
+        }
+    }
+
+    [Serializable]
+    public class UnityEvent : UnityEventBase
+    {
+        [NonSerialized] private List<UnityAction> listeners;
+
+        public void AddListener(UnityAction call) { (listeners ??= new List<UnityAction>()).Add(call); }
+        public void RemoveListener(UnityAction call) { listeners?.Remove(call); }
+        public void RemoveAllListeners() { listeners?.Clear(); }
+
+        public void Invoke()
+        {
+            InvokePersistent(null, null);
+            if (listeners == null) return;
+            foreach (var l in listeners.ToArray()) l();
+        }
+    }
+
+    [Serializable]
+    public abstract class UnityEvent<T0> : UnityEventBase
+    {
+        [NonSerialized] private List<UnityAction<T0>> listeners;
+
+        public void AddListener(UnityAction<T0> call) { (listeners ??= new List<UnityAction<T0>>()).Add(call); }
+        public void RemoveListener(UnityAction<T0> call) { listeners?.Remove(call); }
+        public void RemoveAllListeners() { listeners?.Clear(); }
+
+        public void Invoke(T0 arg0)
+        {
+            InvokePersistent(new object[] { arg0 }, typeof(T0));
+            if (listeners == null) return;
+            foreach (var l in listeners.ToArray()) l(arg0);
+        }
+    }
+}
