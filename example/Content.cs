@@ -41,6 +41,7 @@ static class Content
         prefabs.player = StandIn.CreateAsset("Player", typeof(Player)).GetComponent<Player>();
         prefabs.policeCar = StandIn.CreateAsset("PoliceCar", typeof(PoliceCar)).GetComponent<PoliceCar>();
         prefabs.policeCar.skin = Car("Police", CarRarity.Common, Location.None, 4.4f);
+        prefabs.policeCar.skin.transform.SetParent(prefabs.policeCar.transform, false);
         prefabs.roadsideVehicle = StandIn.CreateAsset("RoadsideVehicle", typeof(RoadsideVehicle)).GetComponent<RoadsideVehicle>();
         var spot = StandIn.CreateAsset("ParkingSpot", typeof(ParkingSpot)).GetComponent<ParkingSpot>();
         spot.parkingLines = Go("Lines", spot.transform);
@@ -52,7 +53,7 @@ static class Content
         prefabs.parkEffect = Effect("ParkEffect");
         prefabs.parkPerfectEffect = Effect("ParkPerfectEffect");
         prefabs.parkNearMissEffect = Effect("ParkNearMissEffect");
-        prefabs.skidmark = StandIn.CreateAsset("Skidmark", typeof(Skidmark)).GetComponent<Skidmark>();
+        prefabs.skidmark = StandIn.CreateAsset("Skidmark", typeof(LineRenderer), typeof(Skidmark)).GetComponent<Skidmark>();
         var score = StandIn.CreateAsset("ScoreNumber", typeof(ScoreNumberEffect)).GetComponent<ScoreNumberEffect>();
         score.text = Label("Text", score.transform);
         prefabs.scoreNumberEffect = score;

@@ -27,7 +27,10 @@ public static class Game
         string rest = string.Join(" ", words.Skip(1));
         switch (words[0])
         {
-            case "click": Click(words[1], words.Skip(2).ToArray()); StandIn.Step(); break;
+            case "click":
+                if (!Click(words[1], words.Skip(2).ToArray())) return "Nothing to click: " + words[1] + "\n" + Screen();
+                StandIn.Step();
+                break;
             case "press": Press(rest, true); break;
             case "release": Press(rest, false); break;
             case "tap": Press(rest, true); Press(rest, false); break;
@@ -63,7 +66,7 @@ public static class Game
     }
 
     // click <Component>[#n].<Method> [arguments]: calls that public method on the n-th active such component.
-    static void Click(string target, string[] args)
+    static bool Click(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
@@ -76,7 +79,8 @@ public static class Game
         }
         Type type = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(MonoBehaviour).Assembly.GetTypes())
             .First(t => t.FullName == typeName || t.Name == typeName);
-        Component component = Active(type).ElementAt(index);
+        Component component = Active(type).ElementAtOrDefault(index);
+        if (!component) return false;
         MethodInfo method = type.GetMethods().First(m => m.Name == methodName
             && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
@@ -85,6 +89,7 @@ public static class Game
         {
             ((MonoBehaviour)component).StartCoroutine(routine);
         }
+        return true;
     }
 
     static object Convert(string value, Type type)

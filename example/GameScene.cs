@@ -144,7 +144,7 @@ public static class GameScene
         screen.scoreNumberText = Label("ScoreNumber", t);
         screen.levelText = Label("Level", t);
         screen.levelCompleteObj = Label("LevelComplete", t, "LEVEL COMPLETE").gameObject;
-        screen.goalTextComplete = Localized("GoalComplete", t, "GOAL");
+        screen.goalTextComplete = Localized("GoalComplete", screen.levelCompleteObj.transform, "GOAL_COMPLETE");
         screen.gameOverButtons = Ui("GameOverButtons", t).gameObject;
         screen.starsButtonsHolder = Ui("StarsButtons", screen.gameOverButtons.transform);
         Press("OpenLuckyWheel", screen.starsButtonsHolder, ui, "OpenLuckyWheel");
@@ -164,10 +164,11 @@ public static class GameScene
         screen.starFull = Art("starFull");
         screen.counterAudioSource = Add<AudioSource>("Counter", t);
 
-        screen.reviveHeader = Label("ReviveHeader", t, "CONTINUE?").gameObject;
+        
         screen.reviveButtons = Ui("ReviveButtons", t).gameObject;
         Transform revive = screen.reviveButtons.transform;
-        screen.continueHeader = Label("ContinueHeader", revive, "CONTINUE?").gameObject;
+        screen.reviveHeader = Label("ReviveHeader", revive, "CONTINUE?").gameObject;
+        screen.continueHeader = Label("ContinueHeader", revive, "KEEP PARKING").gameObject;
         screen.continueCircleHolder = Picture("ContinueCircle", revive).gameObject;
         screen.continueCircleLabel = Label("ContinueCircleLabel", screen.continueCircleHolder.transform);
         screen.reviveAdButtonHolder = Ui("ReviveAdHolder", revive).gameObject;
