@@ -1,6 +1,8 @@
 // Starts the game afresh for each test: a new save folder, the engine emptied, every static of the game and the
 // start back to its initial value, then the scene of example/ loaded as the player would start it.
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -11,19 +13,34 @@ using Xunit;
 
 static class TestGame
 {
+    static List<(FieldInfo field, object value)> initial;
+
     public static string Fresh(string dataPath = null)
     {
         StandIn.Reset();
+        DG.Tweening.DOTween.KillAll();
+        SayKit.shown.Clear();
         StandIn.log = TextWriter.Null;
         StandIn.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory("parking").FullName;
-        foreach (Type type in typeof(GameLogic).Assembly.GetTypes().Concat(typeof(Game).Assembly.GetTypes()))
+        if (initial == null)
         {
-            if (type.IsGenericTypeDefinition) continue;
-            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-                if (!field.IsLiteral && !field.IsInitOnly) field.SetValue(null, null);
-            type.TypeInitializer?.Invoke(null, null);
+            initial = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(Game).Assembly.GetTypes())
+                .Where(type => !type.IsGenericTypeDefinition)
+                .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                .Where(field => !field.IsLiteral && !field.IsInitOnly)
+                .Select(field => (field, field.GetValue(null))).ToList();
         }
+        foreach (var (field, value) in initial) field.SetValue(null, Copy(value));
         return Game.Start();
+    }
+
+    // A new copy of a static's first value, so that what one test changed in it does not reach the next one.
+    static object Copy(object value)
+    {
+        if (value == null || value is string || value.GetType().IsValueType || value is UnityEngine.Object || value is Delegate) return value;
+        if (value is Array array) return array.Clone();
+        if (value is IList list) return Activator.CreateInstance(value.GetType(), list);
+        return typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null);
     }
 
     public static string Run(params string[] commands)
