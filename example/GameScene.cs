@@ -102,9 +102,10 @@ public static class GameScene
         BuildRevive(root);
         BuildLuckyWheel(root, ui);
         BuildGarage(root);
-        BuildOptions(root);
+        BuildOptions(root, ui);
 
         var loading = Ui<MenuScreen>("IntegrationLoading", root);
+        loading.closePreviousMenu = loading.autoOrder = false; // an overlay, like IAPLoading
         ui.integrationBlockerText = Label("BlockerText", loading.transform);
         var exit = Ui<ExitFromGameController>("ExitFromGame", root);
         Label("ExitText", exit.transform, "Exit the game?");
@@ -156,6 +157,7 @@ public static class GameScene
         screen.luckyWheelButton = Content.MakeLuckyWheelButton(t, ui);
         screen.gameOverHeader = Label("GameOverHeader", t, "GAME OVER").gameObject;
         screen.sayPromo = Label("Promo", t, "Remove ads in the options").gameObject;
+        screen.sayPromo.SetActive(false);
         screen.levelCompleteCheck = Picture("LevelCompleteCheck", t).gameObject;
         screen.scoreInfoText = Label("ScoreInfo", t).gameObject;
         screen.stars = new GameObject[3];
@@ -271,7 +273,7 @@ public static class GameScene
         return card;
     }
 
-    static void BuildOptions(Transform root)
+    static void BuildOptions(Transform root, GameUI ui)
     {
         var screen = Ui<OptionsMenu>("OptionsMenu", root);
         Transform t = screen.transform;
@@ -285,6 +287,8 @@ public static class GameScene
         screen.removeads_sprite_not_purchased = Art("noAds");
         Press("Restore", t, screen, "RestorePurchasesButton");
         Press("Privacy", t, screen, "PrivacyButton");
+        foreach (string social in new[] { "FacebookButton", "InstagramButton", "TwitterButton" })
+            Press(social, t, ui, social);
         Press("Back", t, screen, "Back");
     }
 }
