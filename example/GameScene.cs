@@ -241,6 +241,8 @@ public static class GameScene
         {
             screen.carListTitles[i] = Label("ListTitle" + i, screen.content, i == 0 ? "CARS" : "LOCATION " + i).gameObject;
             screen.carListParents[i] = Ui("List" + i, screen.content);
+            screen.carListTitles[i].SetActive(i == 0); // the lists of the cities open when a car needs one
+            screen.carListParents[i].gameObject.SetActive(i == 0);
         }
         screen.selectedCarParent = Ui("Selected", t);
         screen.clickedCardTarget = Ui("ClickedCardTarget", t);
