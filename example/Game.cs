@@ -111,6 +111,12 @@ public static class Game
         {
             text.Append("  ").Append(label.name).Append(": ").Append(label.text.Replace("\n", " / ")).Append('\n');
         }
+        int card = 0;
+        foreach (CarListObject listed in Active(typeof(CarListObject)).Cast<CarListObject>())
+        {
+            text.AppendFormat("  card #{0}: {1}{2}\n", card++, listed.data ? listed.data.carName : "empty",
+                listed.inTopSelection ? " (slot)" : listed.unlocked ? "" : " (locked)");
+        }
         if (The.player && (GameLogic.gameState == GameState.InGame || GameLogic.gameState == GameState.Revive))
         {
             Vector3 car = The.player.transform.position;

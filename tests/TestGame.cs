@@ -24,7 +24,7 @@ static class TestGame
         StandIn.persistentDataPath = dataPath ?? Directory.CreateTempSubdirectory("parking").FullName;
         if (initial == null)
         {
-            initial = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(Game).Assembly.GetTypes())
+            initial = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(Game).Assembly.GetTypes()).Append(typeof(PlayerPrefs))
                 .Where(type => !type.IsGenericTypeDefinition)
                 .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 .Where(field => !field.IsLiteral && !field.IsInitOnly)
