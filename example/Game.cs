@@ -29,7 +29,7 @@ public static class Game
         {
             case "click":
                 if (!Click(words[1], words.Skip(2).ToArray())) return "Nothing to click: " + words[1] + "\n" + Screen();
-                StandIn.Step();
+                StandIn.Step(2);
                 break;
             case "press": Press(rest, true); break;
             case "release": Press(rest, false); break;
