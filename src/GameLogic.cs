@@ -155,6 +155,7 @@ public class GameLogic : MonoBehaviour
 		player.skin = null;
 
 		parkingsLeft--;
+		levelComplete = parkingsLeft <= 0 && Var.score >= Var.scoreToNextLevel;
 		The.gameUI.RefreshParkingSpotsLeftText();
 
 		if (Var.TutorialActive())
@@ -177,9 +178,8 @@ public class GameLogic : MonoBehaviour
 		{
 			player.NextCar();
 		}
-		else if (Var.score >= Var.scoreToNextLevel)
+		else if (levelComplete)
 		{
-			levelComplete = true;
 			The.camera.StartFinishAnimation();
 			StartCoroutine(DelayedGameOver(LoseType.None, GameOverType.Win, 1.5f));
 		}
