@@ -126,8 +126,8 @@ public static class Game
                 .OrderBy(s => s.transform.position.z).Take(6))
             {
                 Vector3 pos = spot.transform.position;
-                text.AppendFormat("  spot {0} {1:+0.0;-0.0} m: {2}{3}\n", pos.x < 0 ? "left " : "right", pos.z - car.z,
-                    spot.type, spot.parked ? ", taken" : ", free");
+                text.AppendFormat("  spot {0} {1:+0.0;-0.0} m: {2}{3}{4}\n", pos.x < 0 ? "left " : "right", pos.z - car.z,
+                    spot.type, spot.parked ? ", taken" : ", free", spot.tutorialObject ? ", arrow" : "");
             }
         }
         return text.ToString();
