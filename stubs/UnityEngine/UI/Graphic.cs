@@ -28,19 +28,7 @@ namespace UnityEngine.UI
         // Called for graphics whose rect contains the point: active, and no enabled CanvasGroup above blocks raycasts.
         public virtual bool Raycast(Vector2 sp, Camera eventCamera)
         {
-            if (!isActiveAndEnabled) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (!group.enabled) continue;
-                    if (!group.blocksRaycasts) return false;
-                    if (group.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return true;
+            return isActiveAndEnabled && CanvasGroup.AllowedFrom(transform, group => group.blocksRaycasts);
         }
     }
 

@@ -23,19 +23,7 @@ namespace UnityEngine.UI
         // Interactable itself and not switched off by an enabled CanvasGroup above it.
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable) return false;
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (!group.enabled) continue;
-                    if (!group.interactable) return false;
-                    if (group.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return true;
+            return m_Interactable && CanvasGroup.AllowedFrom(transform, group => group.interactable);
         }
 
         public virtual void Select()
