@@ -197,13 +197,14 @@ public class GameLogic : MonoBehaviour
 
 	public void GameOver(LoseType lose, GameOverType type, bool canRevive)
 	{
-		if (gameState != GameState.InGame)
+		if (gameState == GameState.GameOver)
 		{
 			return;
 		}
 
 		loseType = lose;
 		gameOverType = type;
+		Var.bestScore = Mathf.Max(Var.bestScore, (int)Var.score);
 
 		if (canRevive && type == GameOverType.Lose && Var.currentReviveCount < Var.reviveAmount &&
 			Var.score >= Var.revivePointsTreshold && parkingsLeft <= Var.reviveTreshold * Var.parkingsAllowed)
@@ -214,7 +215,6 @@ public class GameLogic : MonoBehaviour
 		else
 		{
 			gameState = GameState.GameOver;
-			Var.bestScore = Mathf.Max(Var.bestScore, (int)Var.score);
 			if (type == GameOverType.Win && Var.currentLevel >= Var.rateLevel)
 			{
 				Var.needsRateUs = true;

@@ -60,7 +60,7 @@ public class GameOverTests
     [Theory]
     [InlineData("click GameOver.CancelRevive")]
     [InlineData("wait 9")] // the countdown runs out
-    public void CancellingTheReviveEndsTheGame(string command)
+    public void CancellingTheReviveEndsTheGame_AndKeepsTheBestScore(string command)
     {
         Crash(2, 100, 3);
         Assert.DoesNotContain("GAME OVER", TestGame.Run("wait 8"));
@@ -68,6 +68,10 @@ public class GameOverTests
         Assert.Equal(GameState.GameOver, GameLogic.gameState);
         Assert.Contains("GAME OVER", screen);
         Assert.DoesNotContain("CONTINUE?", screen);
+
+        Assert.Contains("BestScore: BEST: $100", TestGame.Run("click GameUI.ContinueGame", "wait 0.1"));
+        StandIn.Shutdown();
+        Assert.Contains("BestScore: BEST: $100", TestGame.Fresh(StandIn.persistentDataPath));
     }
 
     [Theory]
@@ -148,8 +152,8 @@ public class GameOverTests
         The.gameLogic.GameOver(LoseType.Crash, type, canRevive);
         Assert.Equal(expected, GameLogic.gameState);
         Assert.Equal(used + (expected == GameState.Revive ? 1 : 0), Var.currentReviveCount);
-        Assert.Equal(expected == GameState.Revive ? 0 : score, Var.bestScore);
-        The.gameLogic.GameOver(LoseType.Crash, type, canRevive); // only from InGame
-        Assert.Equal(expected, GameLogic.gameState);
+        Assert.Equal(score, Var.bestScore);
+        The.gameLogic.GameOver(LoseType.Crash, type, canRevive); // a revive offer ends, a game over stays
+        Assert.Equal(GameState.GameOver, GameLogic.gameState);
     }
 }
