@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's Camera: holds its settings and projects like Unity (perspective or orthographic,
-// from the camera's transform; viewport (0,0) bottom-left to (1,1) top-right, z = distance along forward).
+// Stand-in for UnityEngine's Camera: holds its settings and projects like Unity (perspective, from the
+// camera's transform; viewport (0,0) bottom-left to (1,1) top-right, z = distance along forward).
 // Enabled cameras register themselves so Camera.main can find them.
 using System.Collections.Generic;
 
@@ -29,40 +29,25 @@ namespace UnityEngine
         // The camera now rendering (set by the engine around OnWillRenderObject), else null.
         public static Camera current { get; internal set; }
 
-        public static Camera[] allCameras => enabledCameras.FindAll(c => c && c.isActiveAndEnabled).ToArray();
-
         public Color backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public bool orthographic;
-        public float orthographicSize = 5f;
-        public float depth;
-        public int cullingMask = -1;
         // Normalized viewport rect on the screen.
         public Rect rect = new Rect(0, 0, 1, 1);
-
-        float customAspect = -1f;
 
         public Rect pixelRect
         {
             get => new Rect(rect.x * Screen.width, rect.y * Screen.height, rect.width * Screen.width, rect.height * Screen.height);
             set => rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height);
         }
-        public int pixelWidth => (int)pixelRect.width;
-        public int pixelHeight => (int)pixelRect.height;
 
         public float aspect
         {
             get
             {
-                if (customAspect > 0) return customAspect;
                 var r = pixelRect;
                 return r.height > 0 ? r.width / r.height : 1f;
             }
-            set => customAspect = value;
         }
-        public void ResetAspect() => customAspect = -1f;
 
         void OnEnable() { if (!enabledCameras.Contains(this)) enabledCameras.Add(this); }
         void OnDisable() => enabledCameras.Remove(this);
@@ -71,27 +56,20 @@ namespace UnityEngine
         {
             var t = transform;
             var p = Quaternion.Inverse(t.rotation) * (position - t.position);
-            float halfH = orthographic ? orthographicSize : p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = p.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfW = halfH * aspect;
             return new Vector3(p.x / (2f * halfW) + 0.5f, p.y / (2f * halfH) + 0.5f, p.z);
         }
 
         public Vector3 ViewportToWorldPoint(Vector3 position)
         {
-            float halfH = orthographic ? orthographicSize : position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+            float halfH = position.z * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
             float halfW = halfH * aspect;
             var local = new Vector3((position.x - 0.5f) * 2f * halfW, (position.y - 0.5f) * 2f * halfH, position.z);
             return transform.position + transform.rotation * local;
         }
 
         public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
-        public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
-
-        public Vector3 ScreenToViewportPoint(Vector3 position)
-        {
-            var r = pixelRect;
-            return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
-        }
 
         public Vector3 ViewportToScreenPoint(Vector3 position)
         {

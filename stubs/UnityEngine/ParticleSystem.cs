@@ -1,58 +1,35 @@
 // Stand-in for UnityEngine's ParticleSystem: no simulation or drawing. It holds the main and collision
-// settings (the module structs write through to their system, like Unity's), plays and stops (playOnAwake
-// starts it when enabled; a non-looping system ends after duration plus the longest start lifetime), and keeps
-// the particles handed to SetParticles for GetParticles.
+// settings (the module structs write through to their system, like Unity's), plays from when it is
+// enabled until it is disabled, and keeps the particles handed to SetParticles for GetParticles.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
-    public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
+    public enum ParticleSystemCurveMode { Constant = 0, TwoConstants = 3 }
 
     public class ParticleSystem : Component
     {
-        [SerializeField] float m_Duration = 5f;
-        [SerializeField] bool m_Loop = true, m_PlayOnAwake = true;
         [SerializeField] int m_MaxParticles = 1000;
-        [SerializeField] MinMaxCurve m_StartLifetime = 5f, m_StartSpeed = 5f, m_StartSize = 1f;
         [SerializeField] MinMaxGradient m_StartColor = Color.white;
         [SerializeField] bool m_CollisionEnabled;
         [SerializeField] float m_RadiusScale = 1f;
         [SerializeField] MinMaxCurve m_Bounce = 1f, m_Dampen = 0f;
 
         bool playing;
-        float playStart;
         readonly List<Particle> alive = new List<Particle>();
 
         public MainModule main => new MainModule(this);
         public CollisionModule collision => new CollisionModule(this);
 
-        public bool isPlaying => playing && (m_Loop || Time.time - playStart < m_Duration + m_StartLifetime.Max);
-        public bool isStopped => !isPlaying;
-        public int particleCount => alive.Count;
+        public bool isPlaying => playing;
 
-        void OnEnable() { if (m_PlayOnAwake) Play(false); }
+        void OnEnable() { Play(false); }
         void OnDisable() { playing = false; alive.Clear(); }
 
         public void Play(bool withChildren = true)
         {
-            foreach (var ps in Family(withChildren)) { ps.playing = true; ps.playStart = Time.time; }
-        }
-
-        public void Stop(bool withChildren = true, ParticleSystemStopBehavior stopBehavior = ParticleSystemStopBehavior.StopEmitting)
-        {
-            foreach (var ps in Family(withChildren))
-            {
-                ps.playing = false;
-                if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) ps.alive.Clear();
-            }
-        }
-
-        public void Clear(bool withChildren = true)
-        {
-            foreach (var ps in Family(withChildren)) ps.alive.Clear();
+            foreach (var ps in Family(withChildren)) { ps.playing = true; }
         }
 
         IEnumerable<ParticleSystem> Family(bool withChildren) =>
@@ -79,13 +56,7 @@ namespace UnityEngine
             readonly ParticleSystem s;
             internal MainModule(ParticleSystem system) { s = system; }
 
-            public float duration { get => s.m_Duration; set => s.m_Duration = value; }
-            public bool loop { get => s.m_Loop; set => s.m_Loop = value; }
-            public bool playOnAwake { get => s.m_PlayOnAwake; set => s.m_PlayOnAwake = value; }
-            public int maxParticles { get => s.m_MaxParticles; set => s.m_MaxParticles = Math.Max(0, value); }
-            public MinMaxCurve startLifetime { get => s.m_StartLifetime; set => s.m_StartLifetime = value; }
-            public MinMaxCurve startSpeed { get => s.m_StartSpeed; set => s.m_StartSpeed = value; }
-            public MinMaxCurve startSize { get => s.m_StartSize; set => s.m_StartSize = value; }
+            public int maxParticles { get => s.m_MaxParticles; }
             public MinMaxGradient startColor { get => s.m_StartColor; set => s.m_StartColor = value; }
         }
 
@@ -97,14 +68,13 @@ namespace UnityEngine
             public bool enabled { get => s.m_CollisionEnabled; set => s.m_CollisionEnabled = value; }
             public float radiusScale { get => s.m_RadiusScale; set => s.m_RadiusScale = value; }
             public MinMaxCurve bounce { get => s.m_Bounce; set => s.m_Bounce = value; }
-            public MinMaxCurve dampen { get => s.m_Dampen; set => s.m_Dampen = value; }
+            public MinMaxCurve dampen { get => s.m_Dampen; }
         }
 
         public struct Particle
         {
             public Vector3 position, velocity;
-            public float startSize, startLifetime, remainingLifetime;
-            public Color32 startColor;
+            public float startSize;
 
             // No size-over-lifetime here: the current size is the start size.
             public float GetCurrentSize(ParticleSystem system) => startSize;
@@ -114,48 +84,19 @@ namespace UnityEngine
         public struct MinMaxCurve
         {
             public ParticleSystemCurveMode mode;
-            public float constant, constantMin, constantMax, curveMultiplier;
-            public AnimationCurve curve;
+            public float constant, constantMin, constantMax;
 
             public MinMaxCurve(float constant) : this() { mode = ParticleSystemCurveMode.Constant; this.constant = constant; }
-            public MinMaxCurve(float min, float max) : this()
-            {
-                mode = ParticleSystemCurveMode.TwoConstants; constantMin = min; constantMax = max;
-            }
-            public MinMaxCurve(float multiplier, AnimationCurve curve) : this()
-            {
-                mode = ParticleSystemCurveMode.Curve; curveMultiplier = multiplier; this.curve = curve;
-            }
 
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
-
-            // The value at a point of the system's time (0..1); lerpFactor picks between the two constants.
-            public float Evaluate(float time, float lerpFactor = 0f) => mode switch
-            {
-                ParticleSystemCurveMode.Constant => constant,
-                ParticleSystemCurveMode.TwoConstants => Mathf.Lerp(constantMin, constantMax, lerpFactor),
-                _ => curve != null ? curve.Evaluate(time) * curveMultiplier : curveMultiplier
-            };
-
-            internal float Max => mode switch
-            {
-                ParticleSystemCurveMode.Constant => constant,
-                ParticleSystemCurveMode.TwoConstants => Math.Max(constantMin, constantMax),
-                _ => curveMultiplier
-            };
         }
 
         [Serializable]
         public struct MinMaxGradient
         {
-            public ParticleSystemGradientMode mode;
-            public Color color, colorMin, colorMax;
+            public Color color;
 
-            public MinMaxGradient(Color color) : this() { mode = ParticleSystemGradientMode.Color; this.color = color; }
-            public MinMaxGradient(Color min, Color max) : this()
-            {
-                mode = ParticleSystemGradientMode.TwoColors; colorMin = min; colorMax = max;
-            }
+            public MinMaxGradient(Color color) : this() { this.color = color; }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }

@@ -70,29 +70,5 @@ namespace UnityEngine
                 return new Rect(-piv.x * w, -piv.y * h, w, h);
             }
         }
-
-        public Vector2 offsetMin
-        {
-            get => new Vector2(anchored.x - size.x * piv.x, anchored.y - size.y * piv.y);
-            set
-            {
-                var o = offsetMin;
-                float dx = value.x - o.x, dy = value.y - o.y;
-                size = new Vector2(size.x - dx, size.y - dy);
-                anchored = new Vector2(anchored.x + dx * (1f - piv.x), anchored.y + dy * (1f - piv.y));
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get => new Vector2(anchored.x + size.x * (1f - piv.x), anchored.y + size.y * (1f - piv.y));
-            set
-            {
-                var o = offsetMax;
-                float dx = value.x - o.x, dy = value.y - o.y;
-                size = new Vector2(size.x + dx, size.y + dy);
-                anchored = new Vector2(anchored.x + dx * piv.x, anchored.y + dy * piv.y);
-            }
-        }
     }
 }
