@@ -31,8 +31,6 @@ namespace UnityEngine
             get => m_Keys.ToArray();
             set { m_Keys = new List<Keyframe>(value ?? new Keyframe[0]); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); }
         }
-        public int length => m_Keys.Count;
-        public Keyframe this[int index] => m_Keys[index];
 
         // Inserts in time order; a key at a time that already has one is refused (-1).
         public int AddKey(Keyframe key)
@@ -43,20 +41,6 @@ namespace UnityEngine
             m_Keys.Insert(i, key);
             return i;
         }
-
-        // Adds a key with smooth tangents: the slope between its neighbours (or to its only neighbour).
-        public int AddKey(float time, float value)
-        {
-            int i = AddKey(new Keyframe(time, value));
-            if (i < 0) return i;
-            var prev = i > 0 ? m_Keys[i - 1] : m_Keys[i];
-            var next = i < m_Keys.Count - 1 ? m_Keys[i + 1] : m_Keys[i];
-            float slope = next.time != prev.time ? (next.value - prev.value) / (next.time - prev.time) : 0;
-            m_Keys[i] = new Keyframe(time, value, slope, slope);
-            return i;
-        }
-
-        public void RemoveKey(int index) => m_Keys.RemoveAt(index);
 
         public float Evaluate(float time)
         {
@@ -72,15 +56,6 @@ namespace UnityEngine
             float s = (time - k0.time) / dt, s2 = s * s, s3 = s2 * s;
             return (2 * s3 - 3 * s2 + 1) * k0.value + (s3 - 2 * s2 + s) * k0.outTangent * dt
                  + (-2 * s3 + 3 * s2) * k1.value + (s3 - s2) * k1.inTangent * dt;
-        }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value) =>
-            new AnimationCurve(new Keyframe(timeStart, value), new Keyframe(timeEnd, value));
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            float slope = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0;
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, slope, slope), new Keyframe(timeEnd, valueEnd, slope, slope));
         }
 
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
