@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Component, Behaviour and MonoBehaviour: parts attached to a GameObject. Scripts get
-// their messages (Awake, OnEnable, Start, Update, ...) from StandIn; MonoBehaviour runs coroutines and Invoke.
-using System;
+// their messages (Awake, OnEnable, Start, Update, ...) from StandIn; MonoBehaviour runs coroutines.
 using System.Collections;
 
 namespace UnityEngine
@@ -16,13 +15,10 @@ namespace UnityEngine
         public string tag { get => go.tag; set => go.tag = value; }
         public bool CompareTag(string t) => go.tag == t;
         public T GetComponent<T>() => go.GetComponent<T>();
-        public Component GetComponent(Type type) => go.GetComponent(type);
         public T[] GetComponents<T>() => go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
         public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
-        public T[] GetComponentsInParent<T>(bool includeInactive = false) => go.GetComponentsInParent<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
     }
 
     public class Behaviour : Component
@@ -53,24 +49,9 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine.owner == this) routine.done = true; }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var c in StandIn.running) if (c.owner == this && c.root == routine) c.done = true;
-        }
-
         public void StopAllCoroutines()
         {
             foreach (var c in StandIn.running) if (c.owner == this) c.done = true;
         }
-
-        public void Invoke(string methodName, float time) => Coroutine.Run(this, Delayed(methodName, time));
-
-        IEnumerator Delayed(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            StandIn.Send(this, methodName, null, out _);
-        }
-
-        public static void print(object message) => Debug.Log(message);
     }
 }

@@ -2,7 +2,6 @@
 // with its own active flag; activation changes send the lifecycle messages through StandIn.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
@@ -12,7 +11,6 @@ namespace UnityEngine
         internal Transform tr;
         internal bool selfActive = true, assetRoot, keepOnLoad;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false, false) { }
         public GameObject(string name, params Type[] components) : this(name, Array.IndexOf(components, typeof(RectTransform)) >= 0, false)
         {
@@ -41,11 +39,9 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
         public bool activeSelf => selfActive;
         public bool activeInHierarchy => selfActive && (tr.parentT == null || tr.parentT.gameObject.activeInHierarchy);
         internal bool IsAsset => tr.root.gameObject.assetRoot;
-        public Scene scene => IsAsset ? default : tr.root.gameObject.keepOnLoad ? new Scene("DontDestroyOnLoad", -1) : SceneManager.active;
 
         public void SetActive(bool value)
         {
@@ -83,12 +79,6 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type)
-        {
-            foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
-            return null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -96,9 +86,9 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        public T GetComponentInChildren<T>()
         {
-            var all = GetComponentsInChildren<T>(includeInactive);
+            var all = GetComponentsInChildren<T>();
             return all.Length > 0 ? all[0] : default;
         }
 
@@ -122,11 +112,11 @@ namespace UnityEngine
             return all.Length > 0 ? all[0] : default;
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        public T[] GetComponentsInParent<T>()
         {
             var list = new List<T>();
             for (var t = tr; t != null; t = t.parentT)
-                if (includeInactive || t.gameObject.activeInHierarchy)
+                if (t.gameObject.activeInHierarchy)
                     foreach (var c in t.gameObject.components) if (c is T x) list.Add(x);
             return list.ToArray();
         }

@@ -14,7 +14,6 @@ namespace UnityEngine
         string objName = "";
 
         public virtual string name { get => objName; set => objName = value; }
-        public int GetInstanceID() => id;
         public override string ToString() => Alive(this) ? name + " (" + GetType().FullName + ")" : "null";
         public override int GetHashCode() => id;
         public override bool Equals(object o) => o is Object x ? this == x : o == null && !Alive(this);
@@ -26,20 +25,8 @@ namespace UnityEngine
 
         public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, true, null, null);
         public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, false, null, null);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object =>
-            (T)Clone(original, parent, worldPositionStays, null, null);
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object =>
             (T)Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object =>
-            (T)Clone(original, parent, false, position, rotation);
-        public static Object Instantiate(Object original) => Clone(original, null, true, null, null);
-        public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, false, null, null);
-        public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) =>
-            Clone(original, parent, worldPositionStays, null, null);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) =>
-            Clone(original, null, false, position, rotation);
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) =>
-            Clone(original, parent, false, position, rotation);
 
         static Object Clone(Object original, Transform parent, bool stays, Vector3? pos, Quaternion? rot)
         {
@@ -51,8 +38,6 @@ namespace UnityEngine
         {
             if (Alive(obj)) StandIn.pendingDestroys.Add((obj, Time.timeD + t));
         }
-
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) => StandIn.DestroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target)
         {

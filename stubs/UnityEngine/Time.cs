@@ -9,10 +9,9 @@ namespace UnityEngine
         public static float timeScale { get; set; } = 1f;
         public static float deltaTime => frameDelta;
         public static float unscaledDeltaTime => StandIn.fixedStep;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
-        public static float realtimeSinceStartup => (float)unscaledD;
         public static int frameCount { get; private set; }
 
         internal static void BeginFrame() => frameDelta = StandIn.fixedStep * timeScale;
