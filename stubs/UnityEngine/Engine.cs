@@ -32,14 +32,12 @@ namespace UnityEngine
         static List<Component> deferred = new List<Component>();
         static readonly HashSet<Component> deferredSet = new HashSet<Component>(ReferenceEqualityComparer.Instance);
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static readonly List<string> sceneNames = new List<string>();
         static readonly Dictionary<(Type, string), (MethodInfo m, int args)> messages = new Dictionary<(Type, string), (MethodInfo, int)>();
         static string pendingLoad;
         static bool initDone;
 
         public static void RegisterScene(string name, Action build)
         {
-            if (!scenes.ContainsKey(name)) sceneNames.Add(name);
             scenes[name] = build;
         }
 
@@ -48,7 +46,7 @@ namespace UnityEngine
             if (!scenes.TryGetValue(name, out var build)) { UnknownScene(name); return; }
             foreach (var g in objects.ToArray())
                 if (!g.destroyed && g.tr.parentT == null && !g.assetRoot && !g.keepOnLoad) DestroyNow(g);
-            SceneManager.active = new Scene(name, sceneNames.IndexOf(name));
+            SceneManager.active = new Scene(name);
             building = true;
             try { build(); }
             catch (Exception e) { Debug.LogException(e); }

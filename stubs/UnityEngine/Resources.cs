@@ -14,8 +14,6 @@ namespace UnityEngine
 
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object => Load(path) as T;
-
         public static Object Load(string path)
         {
             var file = Path.Combine(System.AppContext.BaseDirectory, "Resources", path);
@@ -34,6 +32,5 @@ namespace UnityEngine
     {
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
-        public static string ToJson(object obj) => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), options);
     }
 }

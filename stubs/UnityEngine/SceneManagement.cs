@@ -5,8 +5,7 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public string name { get; }
-        public int buildIndex { get; }
-        internal Scene(string name, int buildIndex) { this.name = name; this.buildIndex = buildIndex; }
+        internal Scene(string name) { this.name = name; }
         public bool IsValid() => name != null;
     }
 
@@ -18,11 +17,5 @@ namespace UnityEngine.SceneManagement
         public static Scene GetActiveScene() => active;
         public static Scene GetSceneAt(int index) => active;
         public static void LoadScene(string sceneName) => StandIn.RequestLoad(sceneName);
-
-        public static void LoadScene(int sceneBuildIndex)
-        {
-            if (sceneBuildIndex >= 0 && sceneBuildIndex < StandIn.sceneNames.Count) StandIn.RequestLoad(StandIn.sceneNames[sceneBuildIndex]);
-            else Debug.LogError("Scene with build index " + sceneBuildIndex + " couldn't be loaded");
-        }
     }
 }
