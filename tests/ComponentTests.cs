@@ -300,11 +300,13 @@ public class ComponentTests
     }
 
     [Fact]
-    public void MobileUtility_FindsNoSocialAppsWithoutADevice()
+    public void MobileUtility_AsksTheDeviceForEachSocialAppsPackage()
     {
         Parts.Clean();
         Assert.False(MobileUtility.CheckFacebook() || MobileUtility.CheckTwitter() || MobileUtility.CheckInstagram());
         Assert.False(AndroidUtility.TargetExists(""));
+        Assert.Equal(new[] { "com.facebook.katana", "com.facebook.lite", "com.twitter.android", "com.instagram.android" }
+            .Select(p => "CallStatic: com.yasirkula.unity.NativeShare.TargetExists(, " + p + ", )"), StandIn.logLines);
     }
 
     [Fact]

@@ -1,20 +1,20 @@
 // Stand-ins for UnityEngine's AndroidJavaObject and AndroidJavaClass: there is no Java VM here, so every
-// call reaches no device and answers the default of the type asked for.
+// call reaches no device and answers the default of the type asked for; each static call is logged.
 using System;
 
 namespace UnityEngine
 {
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { ClassName = className; }
+        public AndroidJavaObject(string className) { ClassName = className; }
 
         internal string ClassName { get; }
 
-        public void Call(string methodName, params object[] args) { }
-        public T Call<T>(string methodName, params object[] args) => default;
-        public void CallStatic(string methodName, params object[] args) { }
-        public T CallStatic<T>(string methodName, params object[] args) => default;
-        public T Get<T>(string fieldName) => default;
+        public T CallStatic<T>(string methodName, params object[] args)
+        {
+            Debug.Log("CallStatic: " + ClassName + "." + methodName + "(" + string.Join(", ", args) + ")");
+            return default;
+        }
         public T GetStatic<T>(string fieldName) => default;
         public void Dispose() { }
     }
