@@ -19,9 +19,7 @@ namespace UnityEngine.EventSystems
             get { systems.RemoveAll(s => s == null); return systems.Count > 0 ? systems[0] : null; }
         }
 
-        public int pixelDragThreshold = 10;
         public GameObject currentSelectedGameObject { get; private set; }
-        public BaseInputModule currentInputModule { get; private set; }
 
         public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
@@ -35,7 +33,6 @@ namespace UnityEngine.EventSystems
             BaseInputModule module = null;
             foreach (var m in GetComponents<BaseInputModule>())
                 if (m.isActiveAndEnabled) { module = m; break; }
-            currentInputModule = module;
             if (module != null) module.Process();
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.EventSystems' input modules: StandaloneInputModule turns the mouse (Input) into pointer
-// enter/exit, down, up, click and drag events on what the event system's raycast hits.
+// enter/exit, down, up and click events on what the event system's raycast hits.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -52,9 +52,7 @@ namespace UnityEngine.EventSystems
             if (es == null) return;
             Vector2 pos = Input.mousePosition;
             if (!m_PointerData.TryGetValue(kMouseLeftId, out var data))
-                m_PointerData[kMouseLeftId] = data = new PointerEventData(es) { pointerId = kMouseLeftId, position = pos };
-            data.button = PointerEventData.InputButton.Left;
-            data.delta = pos - data.position;
+                m_PointerData[kMouseLeftId] = data = new PointerEventData(es) { position = pos };
             data.position = pos;
             es.RaycastAll(data, m_RaycastResultCache);
             data.pointerCurrentRaycast = m_RaycastResultCache.Count > 0 ? m_RaycastResultCache[0] : default;
@@ -64,54 +62,21 @@ namespace UnityEngine.EventSystems
             if (Input.GetMouseButtonDown(0))
             {
                 data.eligibleForClick = true;
-                data.delta = Vector2.zero;
-                data.dragging = false;
-                data.pressPosition = pos;
-                data.pointerPressRaycast = data.pointerCurrentRaycast;
                 HandlePointerExitAndEnter(data, over);
                 GameObject press = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
                 if (press == null) press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-                float now = Time.unscaledTime;
-                data.clickCount = press == data.lastPress && now - data.clickTime < 0.3f ? data.clickCount + 1 : 1;
-                data.clickTime = now;
-                data.lastPress = press;
                 data.pointerPress = press;
-                data.rawPointerPress = over;
-                data.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
             }
 
             bool released = Input.GetMouseButtonUp(0);
-            if (!released && data.pointerDrag != null && Input.GetMouseButton(0))
-            {
-                float threshold = es.pixelDragThreshold;
-                if (!data.dragging && (pos - data.pressPosition).sqrMagnitude >= threshold * threshold)
-                {
-                    data.dragging = true;
-                    ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.beginDragHandler);
-                    if (data.pointerPress != data.pointerDrag)
-                    {
-                        // A drag that another object handles cancels the press.
-                        ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
-                        data.eligibleForClick = false;
-                        data.pointerPress = null;
-                        data.rawPointerPress = null;
-                    }
-                }
-                if (data.dragging && data.delta != Vector2.zero) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.dragHandler);
-            }
-
             if (released)
             {
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
                 if (data.pointerPress != null && data.pointerPress == clickHandler && data.eligibleForClick)
                     ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
-                if (data.pointerDrag != null && data.dragging) ExecuteEvents.Execute(data.pointerDrag, data, ExecuteEvents.endDragHandler);
                 data.eligibleForClick = false;
                 data.pointerPress = null;
-                data.rawPointerPress = null;
-                data.pointerDrag = null;
-                data.dragging = false;
             }
 
             HandlePointerExitAndEnter(data, over);

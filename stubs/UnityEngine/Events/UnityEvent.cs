@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events: UnityAction delegates and UnityEvent with serialised persistent calls
+// Stand-in for UnityEngine.Events: the UnityAction delegate and UnityEvent with serialised persistent calls
 // (target + public method name, remapped by Instantiate like any serialised Object reference) and runtime listeners.
 using System;
 using System.Collections.Generic;
@@ -7,7 +7,6 @@ using System.Reflection;
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     [Serializable]
     public class PersistentCall
@@ -51,31 +50,12 @@ namespace UnityEngine.Events
         [NonSerialized] private List<UnityAction> listeners;
 
         public void AddListener(UnityAction call) { (listeners ??= new List<UnityAction>()).Add(call); }
-        public void RemoveListener(UnityAction call) { listeners?.Remove(call); }
-        public void RemoveAllListeners() { listeners?.Clear(); }
 
         public void Invoke()
         {
             InvokePersistent(null, null);
             if (listeners == null) return;
             foreach (var l in listeners.ToArray()) l();
-        }
-    }
-
-    [Serializable]
-    public abstract class UnityEvent<T0> : UnityEventBase
-    {
-        [NonSerialized] private List<UnityAction<T0>> listeners;
-
-        public void AddListener(UnityAction<T0> call) { (listeners ??= new List<UnityAction<T0>>()).Add(call); }
-        public void RemoveListener(UnityAction<T0> call) { listeners?.Remove(call); }
-        public void RemoveAllListeners() { listeners?.Clear(); }
-
-        public void Invoke(T0 arg0)
-        {
-            InvokePersistent(new object[] { arg0 }, typeof(T0));
-            if (listeners == null) return;
-            foreach (var l in listeners.ToArray()) l(arg0);
         }
     }
 }

@@ -1,20 +1,16 @@
-// Stand-in for UnityEngine's Canvas, CanvasGroup and RenderMode. A root screen-space Canvas covers the screen:
-// like Unity it drives its RectTransform to the screen size (divided by scaleFactor).
+// Stand-in for UnityEngine's Canvas and CanvasGroup. A root Canvas covers the screen: like Unity it drives its
+// RectTransform to the screen size (divided by scaleFactor).
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        [SerializeField] private RenderMode m_RenderMode = RenderMode.ScreenSpaceOverlay;
         [SerializeField] private Camera m_Camera;
         [SerializeField] private bool m_OverrideSorting;
         [SerializeField] private int m_SortingOrder;
         [SerializeField] private float m_ScaleFactor = 1f;
 
-        public RenderMode renderMode { get { return m_RenderMode; } set { m_RenderMode = value; } }
-        public Camera worldCamera { get { return m_Camera; } set { m_Camera = value; } }
+        public Camera worldCamera { get { return m_Camera; } }
         public bool overrideSorting { get { return m_OverrideSorting; } set { m_OverrideSorting = value; } }
         public int sortingOrder { get { return m_SortingOrder; } set { m_SortingOrder = value; } }
         public float scaleFactor { get { return m_ScaleFactor; } set { if (value > 0) m_ScaleFactor = value; } }
@@ -56,7 +52,7 @@ namespace UnityEngine
 
         internal void DriveRootRect()
         {
-            if (renderMode == RenderMode.WorldSpace || !isRootCanvas) return;
+            if (!isRootCanvas) return;
             if (!(transform is RectTransform)) gameObject.AddComponent<RectTransform>();
             var rt = (RectTransform)transform;
             float s = m_ScaleFactor;
@@ -67,37 +63,14 @@ namespace UnityEngine
             if (rt.sizeDelta != size) rt.sizeDelta = size;
             if (rt.localScale != new Vector3(s, s, s)) rt.localScale = new Vector3(s, s, s);
             var centre = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
-            if (renderMode == RenderMode.ScreenSpaceOverlay && rt.position != centre) rt.position = centre;
+            if (rt.position != centre) rt.position = centre;
         }
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         [SerializeField] private float m_Alpha = 1f;
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private bool m_BlocksRaycasts = true;
-        [SerializeField] private bool m_IgnoreParentGroups;
 
         public float alpha { get { return m_Alpha; } set { m_Alpha = Mathf.Clamp01(value); } }
-        public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-        public bool blocksRaycasts { get { return m_BlocksRaycasts; } set { m_BlocksRaycasts = value; } }
-        public bool ignoreParentGroups { get { return m_IgnoreParentGroups; } set { m_IgnoreParentGroups = value; } }
-
-        // Whether every enabled group from t upwards (up to one that ignores its parents) allows it.
-        internal static bool AllowedFrom(Transform t, System.Func<CanvasGroup, bool> allows)
-        {
-            for (; t != null; t = t.parent)
-            {
-                bool stop = false;
-                foreach (var group in t.GetComponents<CanvasGroup>())
-                {
-                    if (!group.enabled) continue;
-                    if (!allows(group)) return false;
-                    if (group.ignoreParentGroups) stop = true;
-                }
-                if (stop) break;
-            }
-            return true;
-        }
     }
 }

@@ -12,17 +12,16 @@ namespace UnityEngine.UI
         {
             Canvas canvas = GetComponent<Canvas>();
             if (canvas == null || !canvas.isActiveAndEnabled) return;
-            int order = canvas.effectiveSortingOrder, depth = 0;
+            int order = canvas.effectiveSortingOrder;
             foreach (Graphic g in canvas.GetComponentsInChildren<Graphic>())
             {
-                depth++;
                 if (!g.raycastTarget || g.canvas != canvas) continue;
                 if (!RectTransformUtility.RectangleContainsScreenPoint(g.rectTransform, eventData.position, null)) continue;
                 if (!g.Raycast(eventData.position, null)) continue;
                 resultAppendList.Add(new RaycastResult
                 {
-                    gameObject = g.gameObject, module = this, distance = 0f, depth = depth, sortingOrder = order,
-                    screenPosition = eventData.position, hierarchyPath = PathOf(g.transform),
+                    gameObject = g.gameObject, distance = 0f, sortingOrder = order,
+                    hierarchyPath = PathOf(g.transform),
                 });
             }
         }

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.RectTransformUtility. A screen point maps linearly onto the root canvas's rect (a root
-// canvas covers the screen, or its camera's view), then through the transforms into the given rect's local space.
+// canvas covers the screen), then through the transforms into the given rect's local space.
 // Without a canvas above, world x/y are taken as screen pixels. The camera argument is not needed for that.
 namespace UnityEngine
 {
@@ -10,11 +10,6 @@ namespace UnityEngine
             Vector3 local = rect.InverseTransformPoint(ScreenToWorld(rect, screenPoint));
             localPoint = new Vector2(local.x, local.y);
             return true;
-        }
-
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint)
-        {
-            return RectangleContainsScreenPoint(rect, screenPoint, null);
         }
 
         public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam)
