@@ -25,7 +25,7 @@ namespace DG.Tweening
             {
                 if (t.killed) continue;
                 if (t.target is UnityEngine.Object o && o == null) { t.killed = true; active.Remove(t); continue; }
-                t.Tick(t.isIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime);
+                t.Tick(Time.deltaTime);
             }
         }
 
@@ -40,10 +40,10 @@ namespace DG.Tweening
             return n;
         }
 
-        public static int KillAll(bool complete = false)
+        public static int KillAll()
         {
             Tween[] all = active.ToArray();
-            foreach (Tween t in all) t.Kill(complete);
+            foreach (Tween t in all) t.Kill();
             return all.Length;
         }
     }
@@ -96,6 +96,6 @@ namespace DG.Tweening
             return new Tweener(target, duration, () => from = target.fillAmount, e => target.fillAmount = Mathf.LerpUnclamped(from, endValue, e));
         }
 
-        public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
+        public static int DOKill(this Component target) { return DOTween.Kill(target); }
     }
 }

@@ -1,6 +1,6 @@
-// Stand-in for DOTween (DG.Tweening): tweens, sequences and their settings. Tweens play on scaled time (or unscaled
-// with SetUpdate(true)), ticked by DOTween each frame from StandIn.OnUpdate; start values are taken when a tween
-// first plays. Nested tweens are driven by their Sequence.
+// Stand-in for DOTween (DG.Tweening): tweens, sequences and their settings. Tweens play on scaled time, ticked by
+// DOTween each frame from StandIn.OnUpdate; start values are taken when a tween first plays. Nested tweens are
+// driven by their Sequence.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -9,7 +9,7 @@ namespace DG.Tweening
 {
     public delegate void TweenCallback();
 
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack, OutElastic }
+    public enum Ease { Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack, OutElastic }
     public enum LoopType { Restart, Yoyo }
     public enum RotateMode { Fast, FastBeyond360, LocalAxisAdd }
 
@@ -17,19 +17,17 @@ namespace DG.Tweening
     {
         public object id;
         public object target;
-        internal float duration, delay;
+        internal float duration;
         internal int loops = 1;
         internal LoopType loopType;
         internal Ease ease;
         internal float overshootOrAmplitude = 1.70158f, period;
-        internal bool isIndependentUpdate, killed, nested, reached, completeFired;
+        internal bool killed, nested, reached, completeFired;
         internal TweenCallback onComplete;
         double elapsed;
         int currentLoop = -1;
 
-        internal float FullDuration { get { return delay + duration * Math.Max(loops, 1); } }
-
-        public bool IsActive() { return !killed; }
+        internal float FullDuration { get { return duration * Math.Max(loops, 1); } }
 
         public void Kill(bool complete = false)
         {
@@ -55,8 +53,7 @@ namespace DG.Tweening
         internal void Tick(float dt)
         {
             elapsed += dt;
-            if (elapsed < delay) return;
-            double pos = elapsed - delay;
+            double pos = elapsed;
             if (loops >= 0 && pos >= duration * loops - 1e-4) Complete();
             else Goto((float)pos);
         }
@@ -157,7 +154,7 @@ namespace DG.Tweening
                 if (tw.killed || it.at > t) continue;
                 tw.reached = true;
                 float pos = Math.Min(t - it.at, tw.FullDuration);
-                tw.Goto(Math.Max(0f, pos - tw.delay));
+                tw.Goto(Math.Max(0f, pos));
                 if (pos >= tw.FullDuration && !tw.completeFired) { tw.completeFired = true; tw.onComplete?.Invoke(); }
             }
         }
@@ -199,8 +196,6 @@ namespace DG.Tweening
 
         public static T SetId<T>(this T t, object id) where T : Tween { t.id = id; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { t.onComplete = action; return t; }
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween { t.isIndependentUpdate = isIndependentUpdate; return t; }
-        public static T SetDelay<T>(this T t, float delay) where T : Tween { t.delay = Math.Max(delay, 0f); return t; }
     }
 
     static class EaseFunction
