@@ -10,7 +10,6 @@ namespace UnityEngine
         public static float deltaTime => frameDelta;
         public static float unscaledDeltaTime => StandIn.fixedStep;
         public static float fixedDeltaTime { get; } = 0.02f;
-        public static float time => (float)timeD;
         public static float unscaledTime => (float)unscaledD;
         public static int frameCount { get; private set; }
 
