@@ -21,31 +21,54 @@ public static class Game
         return Screen();
     }
 
+    // What a command names but the start cannot read: a component, method, key or number.
+    class Unreadable : Exception
+    {
+        public Unreadable(string what) : base(what) { }
+    }
+
     public static string Run(string command)
     {
         string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         string rest = string.Join(" ", words.Skip(1));
+        try
+        {
+            return Run(words, rest);
+        }
+        catch (Unreadable unreadable)
+        {
+            return "Could not read " + unreadable.Message + "\n";
+        }
+    }
+
+    static string Run(string[] words, string rest)
+    {
         switch (words[0])
         {
             case "click":
-                if (!Click(words[1], words.Skip(2).ToArray())) return "Nothing to click: " + words[1] + "\n" + Screen();
+                if (!Click(words.ElementAtOrDefault(1) ?? "", words.Skip(2).ToArray())) return "Nothing to click: " + words[1] + "\n" + Screen();
                 StandIn.Step(2);
                 break;
             case "press": Press(rest, true); break;
             case "release": Press(rest, false); break;
             case "tap": Press(rest, true); Press(rest, false); break;
             case "hold":
+                float seconds = Number(words.ElementAtOrDefault(1));
                 Press(string.Join(" ", words.Skip(2)), true);
-                StandIn.Wait(float.Parse(words[1]));
+                StandIn.Wait(seconds);
                 Press(string.Join(" ", words.Skip(2)), false);
                 break;
-            case "key": StandIn.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true)); StandIn.Step(); break;
-            case "wait": StandIn.Wait(float.Parse(rest)); break;
+            case "key":
+                if (!Enum.TryParse(rest, true, out KeyCode key)) throw new Unreadable("the key: " + rest);
+                StandIn.PressKey(key);
+                StandIn.Step();
+                break;
+            case "wait": StandIn.Wait(Number(rest)); break;
             case "console":
                 Transform rows = Rennotra.Console.instance.content;
                 int before = rows.childCount;
                 Rennotra.Console.instance.Submit(rest);
-                StandIn.Step();
+                StandIn.Step(2);
                 var output = new StringBuilder();
                 for (int i = Math.Min(before, rows.childCount); i < rows.childCount; i++)
                     output.Append("  console: ").Append(rows.GetChild(i).GetComponent<ConsoleLogEntry>().textField.text).Append('\n');
@@ -53,6 +76,11 @@ public static class Game
             default: return "Unknown command: " + words[0] + "\n";
         }
         return Screen();
+    }
+
+    static float Number(string text)
+    {
+        return float.TryParse(text, out float number) ? number : throw new Unreadable("the number: " + text);
     }
 
     static Vector2 pointer = new Vector2(UnityEngine.Screen.width * 0.5f, UnityEngine.Screen.height * 0.5f);
@@ -69,20 +97,22 @@ public static class Game
     static bool Click(string target, string[] args)
     {
         int dot = target.LastIndexOf('.');
+        if (dot < 0) throw new Unreadable("the button: " + target);
         string typeName = target.Substring(0, dot), methodName = target.Substring(dot + 1);
         int index = 0;
         int hash = typeName.IndexOf('#');
         if (hash >= 0)
         {
-            index = int.Parse(typeName.Substring(hash + 1));
+            if (!int.TryParse(typeName.Substring(hash + 1), out index)) throw new Unreadable("the number: " + typeName.Substring(hash + 1));
             typeName = typeName.Substring(0, hash);
         }
         Type type = typeof(GameLogic).Assembly.GetTypes().Concat(typeof(MonoBehaviour).Assembly.GetTypes())
-            .First(t => t.FullName == typeName || t.Name == typeName);
+            .FirstOrDefault(t => t.FullName == typeName || t.Name == typeName) ?? throw new Unreadable("the component: " + typeName);
+        MethodInfo method = type.GetMethods().FirstOrDefault(m => m.Name == methodName
+            && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length)
+            ?? throw new Unreadable("the method: " + target);
         Component component = Active(type).ElementAtOrDefault(index);
-        if (!component) return false;
-        MethodInfo method = type.GetMethods().First(m => m.Name == methodName
-            && m.GetParameters().Count(p => !p.IsOptional) <= args.Length && m.GetParameters().Length >= args.Length);
+        if (!component || Hidden(component, methodName)) return false;
         object[] values = method.GetParameters().Select((p, i) => i < args.Length ? Convert(args[i], p.ParameterType) : p.DefaultValue).ToArray();
         object result = method.Invoke(component, values);
         if (result is IEnumerator routine)
@@ -94,8 +124,24 @@ public static class Game
 
     static object Convert(string value, Type type)
     {
-        if (type.IsEnum) return Enum.Parse(type, value, true);
-        return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        try
+        {
+            if (type.IsEnum) return Enum.Parse(type, value, true);
+            return System.Convert.ChangeType(value, type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+        catch (Exception e) when (e is FormatException || e is ArgumentException || e is OverflowException)
+        {
+            throw new Unreadable("the argument: " + value);
+        }
+    }
+
+    // A method that the scene's buttons call, while every such button is hidden: a player could not press it.
+    static bool Hidden(Component component, string methodName)
+    {
+        var wired = Rennotra.UI.UI.mainCanvas.GetComponentsInChildren<Button>(true).Where(button =>
+            Enumerable.Range(0, button.onClick.GetPersistentEventCount()).Any(i =>
+                button.onClick.GetPersistentTarget(i) == component && button.onClick.GetPersistentMethodName(i) == methodName)).ToList();
+        return wired.Count > 0 && !wired.Any(button => button.gameObject.activeInHierarchy);
     }
 
     static IEnumerable<Component> Active(Type type)

@@ -77,7 +77,10 @@ public static class GameScene
         // In game
         var inGame = Ui<MenuScreen>("InGame", root);
         Transform game = inGame.transform;
-        ui.tapToContinueScreen = Press("TapToContinue", game, ui, "ContinueRevive").gameObject;
+        var tapToContinue = Press("TapToContinue", game, ui, "ContinueRevive");
+        tapToContinue.image.raycastTarget = true; // the whole screen takes the tap
+        tapToContinue.image.rectTransform.sizeDelta = new Vector2(Screen.width, Screen.height);
+        ui.tapToContinueScreen = tapToContinue.gameObject;
         Label("TapToContinueText", ui.tapToContinueScreen.transform, "TAP TO CONTINUE");
         ui.inGameScore = Label("Score", game);
         ui.powerUpText = Label("PowerUp", game);
@@ -249,10 +252,10 @@ public static class GameScene
         screen.selectedCarParent = Ui("Selected", t);
         screen.clickedCardTarget = Ui("ClickedCardTarget", t);
         screen.unlockedGradient = Ui<CanvasGroup>("UnlockedGradient", t);
-        screen.selectFadeBG = Picture("SelectFade", t);
+        screen.selectFadeBG = Press("SelectFade", t, screen, "DeselectCardBtn").image;
         screen.bottomLine = Ui("BottomLine", t).gameObject;
         Press("Back", t, screen, "BackBtn");
-        Press("Deselect", t, screen, "DeselectCardBtn");
+        Press("Close", t, screen, "CloseGarage");
     }
 
     static CarListObject MakeCard(Transform parent)

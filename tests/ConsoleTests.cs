@@ -96,6 +96,6 @@ public class ConsoleTests
     {
         Assert.Contains("Goal: GOAL: $100", TestGame.Fresh());
         Var.currentLevel = 3;
-        Assert.Contains("Goal: GOAL: $200", TestGame.Run("click DebugMenu.GiveStars"));
+        Assert.Contains("Goal: GOAL: $200", TestGame.Run("click DebugMenu.Enable", "click DebugMenu.GiveStars"));
     }
 }

@@ -108,7 +108,8 @@ public class GameOverTests
         Assert.True(Var.needsRateUs);
         Assert.Equal(120, Var.bestScore);
 
-        screen = TestGame.Run("click GameUI.ContinueGame", "wait 0.1");
+        The.gameUI.ContinueGame(); // its button shows only below three stars
+        screen = TestGame.Run("wait 0.1");
         Assert.Contains("screens: MainMenu", screen);
         Assert.Contains("LevelNumber: 2", screen);
         Assert.Contains("EnvironmentName: NEW YORK", screen);

@@ -115,7 +115,8 @@ public class LuckyWheelTests
 
         Spin();
         int owned = Var.unlockedCars.Count;
-        TestGame.Run("click LuckyWheel.StartAgainAd");
+        Wheel.StartAgainAd(); // its button is never shown
+        TestGame.Run("wait 0.05");
         Assert.Contains("rewarded ad_rewarded_luckywheel", SayKit.shown);
         Assert.True(Spinning());
         Assert.Equal(owned, Var.unlockedCars.Count);

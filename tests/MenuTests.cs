@@ -23,7 +23,8 @@ public class MenuTests
         string path = StandIn.persistentDataPath, screen = TestGame.Run("click GameUI.OpenOptionsMenu");
         Assert.Contains("SoundOn: SOUND ON", screen);
         Assert.True(The.optionsMenu.vibrationCheckmark.activeSelf);
-        Assert.DoesNotContain("SoundOn", TestGame.Run("click OptionsMenu.ToggleSound", "click OptionsMenu.ToggleVibration"));
+        The.optionsMenu.ToggleVibration(); // its row is hidden: no taptic engine here
+        Assert.DoesNotContain("SoundOn", TestGame.Run("click OptionsMenu.ToggleSound"));
         Assert.False(The.optionsMenu.vibrationCheckmark.activeSelf);
         Assert.Equal(0, StandIn.vibrations);
 
@@ -32,7 +33,7 @@ public class MenuTests
         Assert.False(Audio.enabled);
         Assert.DoesNotContain("SoundOn", TestGame.Run("click GameUI.OpenOptionsMenu"));
         Assert.False(The.optionsMenu.vibrationCheckmark.activeSelf);
-        TestGame.Run("click OptionsMenu.ToggleVibration");
+        The.optionsMenu.ToggleVibration();
         Assert.True(The.optionsMenu.vibrationCheckmark.activeSelf);
         Assert.Equal(1, StandIn.vibrations);
     }
@@ -139,9 +140,9 @@ public class MenuTests
         Assert.DoesNotContain("Direction", TestGame.Run("click DebugMenu.Disable"));
         Assert.Equal(1, Time.timeScale);
 
-        TestGame.Run("click DebugMenu.SkipLevel", "wait 0.5");
+        TestGame.Run("click DebugMenu.Enable", "click DebugMenu.SkipLevel", "wait 0.5");
         Assert.Equal(2, Var.currentLevel);
-        Assert.Contains("LevelNumber: 1", TestGame.Run("click DebugMenu.ClearSave", "wait 0.5"));
+        Assert.Contains("LevelNumber: 1", TestGame.Run("click DebugMenu.Enable", "click DebugMenu.ClearSave", "wait 0.5"));
         Assert.Equal(0, Var.stars);
         Assert.Equal(2, Var.unlockedCars.Count);
     }

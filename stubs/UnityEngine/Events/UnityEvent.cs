@@ -26,6 +26,10 @@ namespace UnityEngine.Events
             (m_PersistentCalls ??= new List<PersistentCall>()).Add(new PersistentCall { target = target, methodName = methodName });
         }
 
+        public int GetPersistentEventCount() => m_PersistentCalls?.Count ?? 0;
+        public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
+        public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
+
         // Calls each persistent method on a live target: one taking the argument's type when given one, else one without parameters.
         protected void InvokePersistent(object[] args, Type argType)
         {
