@@ -1,14 +1,11 @@
-// Stand-ins for UnityEngine's AudioClip and AudioSource: nothing is heard. A source plays from Play() until
-// Stop(), or, for a clip with a length, until that much unscaled time (over |pitch|) has passed.
-using System;
+// Stand-ins for UnityEngine's AudioClip and AudioSource: nothing is heard. A source with a clip plays from Play()
+// until Stop() or until it is disabled; clips have no length here.
 
 namespace UnityEngine
 {
     public class AudioClip : Object
     {
-        public int samples { get; }
-        public int frequency { get; }
-        public float length => frequency > 0 ? (float)samples / frequency : 0f;
+        public float length => 0f;
     }
 
     public class AudioSource : Behaviour
@@ -20,13 +17,8 @@ namespace UnityEngine
         public float minDistance = 1f;
 
         bool playing;
-        float playStart;
 
-        public bool isPlaying =>
-            playing && (clip == null || Time.unscaledTime - playStart < Duration(clip));
-
-        // Seconds the clip takes at this pitch; a clip of unknown length, or pitch 0, never ends by itself.
-        float Duration(AudioClip c) => c.length > 0 && pitch != 0 ? c.length / Math.Abs(pitch) : float.PositiveInfinity;
+        public bool isPlaying => playing;
 
         void OnDisable() => Stop();
 
@@ -34,7 +26,6 @@ namespace UnityEngine
         {
             if (!isActiveAndEnabled) { Debug.LogWarning("Can not play a disabled audio source"); return; }
             playing = clip != null;
-            playStart = Time.unscaledTime;
         }
 
         public void Stop() { playing = false; }

@@ -14,7 +14,6 @@ namespace UnityEngine.EventSystems
         public RaycastResult pointerCurrentRaycast { get; set; }
         public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public bool eligibleForClick { get; set; }
     }
 
     public struct RaycastResult

@@ -61,7 +61,6 @@ namespace UnityEngine.EventSystems
 
             if (Input.GetMouseButtonDown(0))
             {
-                data.eligibleForClick = true;
                 HandlePointerExitAndEnter(data, over);
                 GameObject press = ExecuteEvents.ExecuteHierarchy(over, data, ExecuteEvents.pointerDownHandler);
                 if (press == null) press = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
@@ -73,9 +72,8 @@ namespace UnityEngine.EventSystems
             {
                 ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
                 GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
-                if (data.pointerPress != null && data.pointerPress == clickHandler && data.eligibleForClick)
+                if (data.pointerPress != null && data.pointerPress == clickHandler)
                     ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerClickHandler);
-                data.eligibleForClick = false;
                 data.pointerPress = null;
             }
 

@@ -30,19 +30,17 @@ namespace UnityEngine.Events
         public Object GetPersistentTarget(int index) => m_PersistentCalls[index].target;
         public string GetPersistentMethodName(int index) => m_PersistentCalls[index].methodName;
 
-        // Calls each persistent method on a live target: one taking the argument's type when given one, else one without parameters.
-        protected void InvokePersistent(object[] args, Type argType)
+        // Calls each persistent method, one without parameters, on a live target.
+        protected void InvokePersistent()
         {
             if (m_PersistentCalls == null) return;
             foreach (var call in m_PersistentCalls.ToArray())
             {
                 if (call == null || call.target == null || string.IsNullOrEmpty(call.methodName)) continue;
                 Type t = call.target.GetType();
-                MethodInfo m = argType != null ? t.GetMethod(call.methodName, BindingFlags.Public | BindingFlags.Instance, null, new[] { argType }, null) : null;
-                object[] pass = args;
-                if (m == null) { m = t.GetMethod(call.methodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null); pass = null; }
+                MethodInfo m = t.GetMethod(call.methodName, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
                 if (m == null) { Debug.LogWarning("UnityEvent: no public method " + t.Name + "." + call.methodName); continue; }
-                try { m.Invoke(call.target, pass); }
+                try { m.Invoke(call.target, null); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
         }
@@ -57,7 +55,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
-            InvokePersistent(null, null);
+            InvokePersistent();
             if (listeners == null) return;
             foreach (var l in listeners.ToArray()) l();
         }
