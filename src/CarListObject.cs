@@ -18,6 +18,7 @@ public class CarListObject : MonoBehaviour
     public GameObject openContents;
 
     GameObject carObj;
+    Vector3 carParentScale;
 
     RectTransform rect;
 
@@ -97,7 +98,8 @@ public class CarListObject : MonoBehaviour
 
 
             carObj = Instantiate(data.model, carParent);
-            carParent.localScale /= data.vehicleLength;
+            if (carParentScale == Vector3.zero) carParentScale = carParent.localScale;
+            carParent.localScale = carParentScale / data.vehicleLength;
 
             if (LuckyWheel.lastCars.Count > 1)
             {

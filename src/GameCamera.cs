@@ -111,6 +111,7 @@ public class GameCamera : MonoBehaviour
         if (shakeCoroutine != null)
         {
             StopCoroutine(shakeCoroutine);
+            roll = 0;
         }
 
         shakeCoroutine = StartCoroutine(ShakeCoroutine(dir, amount, duration));

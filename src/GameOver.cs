@@ -189,6 +189,7 @@ public class GameOver : MenuScreen
         }
         else
         {
+            buttonsPressed = true;
             The.gameLogic.GameOver(GameLogic.loseType, GameOverType.Lose, false);
         }
     }

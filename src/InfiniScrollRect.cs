@@ -174,7 +174,7 @@ using Rennotra.Math;
             AdjustElements(Mathf.Abs(scrollSpeed) > 0.5f);
 
 
-            if (!scrollingAnimation && Time.deltaTime < 0.035f)
+            if (!scrollingAnimation)
             {
                 if (grabbed && interactable)  // if user is dragging the list around
                 {
@@ -302,6 +302,8 @@ using Rennotra.Math;
             if (moveToClosestElement && !scrollingAnimation && !grabbed && (closestElement != null) && closestElement.rectTransform)
             {
                 var closestElementX = closestElement.rectTransform.anchoredPosition.x;
+                if (scrollType == ScrollType.Vertical)
+                    closestElementX = closestElement.rectTransform.anchoredPosition.y;
                 float closenessFactor = Mathf.Max(0, spacing - Mathf.Abs(closestElementX)) * moveToClosestPower;
                 if (scrollSpeed > 0 && closestElementX > (spacing * 0.2f))
                 {
@@ -548,8 +550,8 @@ using Rennotra.Math;
         }
         IEnumerator ScrollToElementCoroutine(int targetIndex, float spinDuration, float spinDistance, float delay)
         {
-            yield return new WaitForSeconds(0.1f);
             scrollingAnimation = true;
+            yield return new WaitForSeconds(0.1f);
             scrollSpeed = 0;
 
             JumpToElement(targetIndex);
@@ -588,6 +590,7 @@ using Rennotra.Math;
         {
             if (!grabbed) return;
             grabbed = false;
+            touching = false;
         }
 
         public void OnPointerDown(PointerEventData eventData)

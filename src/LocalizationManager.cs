@@ -26,7 +26,7 @@ public class LocalizationManager : MonoBehaviour {
 	bool isReady = false;
 	private Dictionary<string, string> localizedText;
 	private string missingTextString = "Localized text not found";
-	public string fileName = "enUS.json";
+	public string fileName = "enUS";
 
 	void Awake()
 	{

@@ -192,7 +192,7 @@ public class MenuScreen : MonoBehaviour
 
 	public static MenuScreen Open (MenuScreen targetMenu, bool useAnimation = true)
 	{
-        if (currentMenu == targetMenu)
+        if (currentMenu == targetMenu && targetMenu.open)
             return null;
 
         if (targetMenu.closePreviousMenu)

@@ -46,7 +46,9 @@ public class Revive : MenuScreen
         }
         else
         {
+            buttonsPressed = true;
             The.gameLogic.GameOver(GameLogic.loseType, GameOverType.Lose, false);
+            Close();
         }
     }
 

@@ -40,8 +40,9 @@ public class ConsoleTests
             Assert.Equal(1, Time.timeScale);
         }
         Assert.Contains("console: Map <color=#FFD54F>Game</color> restarted", TestGame.Run("console restart"));
+        StandIn.RegisterScene("Empty", () => { }); // a second scene in the build, not loaded
         string screen = TestGame.Run("wait 0.5", "console list maps");
-        Assert.Contains("console: Game\n  console: All scenes listed", screen);
+        Assert.Contains("console: Game\n  console: Empty\n  console: All scenes listed", screen);
         Assert.Contains("screens: MainMenu", screen);
     }
 

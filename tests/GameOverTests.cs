@@ -74,6 +74,18 @@ public class GameOverTests
         Assert.Contains("BestScore: BEST: $100", TestGame.Fresh(StandIn.persistentDataPath));
     }
 
+    [Fact]
+    public void AReviveTheAdDidNotPayFor_EndsTheGameOnce()
+    {
+        Crash(2, 100, 3);
+        Assert.Contains("GAME OVER", TestGame.Run("click GameOver.Continue false"));
+        for (float t = 0; t < 10; t += StandIn.fixedStep)
+        {
+            StandIn.Step();
+            Assert.Equal(Vector3.one, The.gameOver.levelPlateHolder.localScale); // the countdown running out pops nothing in again
+        }
+    }
+
     [Theory]
     [InlineData(false)]
     [InlineData(true)] // no-ads bought: no interstitial
@@ -135,6 +147,16 @@ public class GameOverTests
         TestGame.Run("click GameUI.OpenRevive", "wait 5.5");
         Assert.Equal(GameState.GameOver, GameLogic.gameState);
         Assert.Contains("GAME OVER", Game.Screen());
+
+        // an ad that did not pay ends the game once, and the revive screen with it
+        Crash(2, 100, 3);
+        TestGame.Run("click GameUI.OpenRevive", "click Revive.Continue false", "wait 3");
+        Assert.Equal(GameState.GameOver, GameLogic.gameState);
+        The.revive.CancelRevive();
+        screen = TestGame.Run("wait 0.1");
+        Assert.Equal(GameState.GameOver, GameLogic.gameState);
+        Assert.StartsWith("screens: GameOver\n", screen);
+        Assert.Contains("ScoreNumber: $ 100/150", screen); // the score is not counted up again
     }
 
     [Theory]

@@ -60,6 +60,9 @@ public class GarageTests
         Click("Hatchback", true);
         Assert.Equal("Limousine,Sedan,Taxi", Selection());
         Assert.Equal(2, Var.selectedCars[0].carsOwned);
+        var slot = Cards().First(c => c.inTopSelection && c.GetName() == "Limousine");
+        slot.Setup(slot.data, true); // set up again, the model is scaled once by its car
+        Assert.Equal(1 / slot.data.vehicleLength, slot.carParent.localScale.x, 4);
         Assert.Contains(Cards(), c => c.GetName() == "Hatchback" && !c.inTopSelection && c.unlocked);
 
         TestGame.Fresh(StandIn.persistentDataPath);

@@ -122,7 +122,10 @@ public class PlayTests
         ParkingSpot spot = Park(s => s.parked);
         Assert.Equal(Vehicle.State.Crashed, The.player.state);
         Assert.False(spot.parkedCar);
+        StandIn.Wait(0.25f);
+        The.camera.Shake(ParkDirection.Right, 5, 0.5f); // a shake over the crash's one
         string screen = TestGame.Run("wait 1.5");
+        Assert.Equal(0, The.camera.roll, 3);
         Assert.Contains("screens: GameOver", screen);
         Assert.Contains("GAME OVER", screen);
         Assert.Equal((GameState.GameOver, LoseType.Crash, GameOverType.Lose), (GameLogic.gameState, GameLogic.loseType, GameLogic.gameOverType));

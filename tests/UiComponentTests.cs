@@ -108,6 +108,37 @@ public class UiComponentTests
     }
 
     [Fact]
+    public void InfiniScrollRect_Vertical_AtTwentyFramesASecond_FollowsADragAndSnapsOnItsAxis()
+    {
+        var canvas = Screen();
+        var list = Element(canvas.transform, 100, 300, typeof(Image), typeof(InfiniScrollRect));
+        var scroll = list.GetComponent<InfiniScrollRect>();
+        scroll.scrollType = InfiniScrollRect.ScrollType.Vertical;
+        var items = Enumerable.Range(0, 3).Select(i => Element(list, 80, 80)).ToArray();
+        list.gameObject.SetActive(true);
+        foreach (var item in items) item.gameObject.SetActive(true);
+        StandIn.fixedStep = 0.05f;
+        try
+        {
+            StandIn.Wait(1);
+            var middle = items.First(i => Mathf.Abs(i.anchoredPosition.y) < 1);
+            Pointer(centre, true);
+            Pointer(centre + new Vector2(0, 40), true);
+            StandIn.Step();
+            Assert.Equal(40, middle.anchoredPosition.y, 1);
+            Pointer(centre + new Vector2(0, 70), false);
+            StandIn.Wait(4);
+            Assert.False(scroll.grabbed);
+            Assert.True(scroll.resting);
+            Assert.InRange(scroll.closestElement.rectTransform.anchoredPosition.y, -1, 1);
+        }
+        finally
+        {
+            StandIn.fixedStep = 1f / 30f;
+        }
+    }
+
+    [Fact]
     public void SimpleButton_ClickInvokesItsEventUnlessTheUiIsNotInteractive()
     {
         var canvas = Screen();
@@ -129,6 +160,29 @@ public class UiComponentTests
         Pointer(centre, true);
         Pointer(centre, false);
         Assert.Equal(1, clicks);
+    }
+
+    [Fact]
+    public void SimpleButton_StatesSwitchOutlinesApartFromShadows_AndAPressMovesNoOutline()
+    {
+        var canvas = Screen();
+        var button = Element(canvas.transform, 200, 100, typeof(Image), typeof(Outline), typeof(SimpleButton)).GetComponent<SimpleButton>();
+        button.backgroundImage = button.GetComponent<Image>();
+        button.GetComponent<Outline>().effectDistance = new Vector2(0, -8);
+        button.contents = Element(button.transform, 10, 10);
+        var text = Element(button.transform, 10, 10, typeof(Text), typeof(Outline));
+        button.texts = new[] { text.GetComponent<Text>() };
+        button.onState = new SimpleButton.ButtonStateData { pressDownAmount = 1, textShadows = false };
+        button.offState = new SimpleButton.ButtonStateData { backgroundOutline = false };
+        button.gameObject.SetActive(true);
+        Assert.True(text.GetComponent<Outline>().enabled); // an outline is no shadow
+
+        Pointer(centre, true);
+        Parts.Near(Vector2.zero, button.contents.anchoredPosition);
+        Pointer(centre, false);
+        Assert.True(button.GetComponent<Outline>().enabled);
+        button.SetDisabled();
+        Assert.False(button.GetComponent<Outline>().enabled);
     }
 
     [Fact]
@@ -236,6 +290,11 @@ public class UiComponentTests
         Assert.False(MenuScreen.IsOpen("MainMenu"));
         Assert.Null(MenuScreen.Open(options));
         MenuScreen.OpenPrevious();
+        StandIn.Step();
+        Assert.Contains("screens: MainMenu\n", Game.Screen());
+        MenuScreen.CloseAll();
+        StandIn.Step();
+        Assert.NotNull(MenuScreen.Open("MainMenu")); // closed, it opens again
         StandIn.Step();
         Assert.Contains("screens: MainMenu\n", Game.Screen());
         Assert.Null(MenuScreen.Open("Nowhere"));

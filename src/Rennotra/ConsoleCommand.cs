@@ -171,11 +171,11 @@ namespace Rennotra
                 return;
             }
 
-            // sceneCount covers the scenes currently loaded, and each name is written as its own
-            // log line.
-            for (int i = 0; i < SceneManager.sceneCount; i++)
+            // sceneCountInBuildSettings covers the scenes in the build, and each name is written as
+            // its own log line.
+            for (int i = 0; i < SceneManager.sceneCountInBuildSettings; i++)
             {
-                Console.Log(SceneManager.GetSceneAt(i).name);
+                Console.Log(System.IO.Path.GetFileNameWithoutExtension(SceneUtility.GetScenePathByBuildIndex(i)));
             }
 
             Console.instance.tempConsoleOutput = "All scenes listed";
@@ -242,10 +242,10 @@ namespace Rennotra
             }
 
             // Both aliases are 10 characters long, so one removal length serves them: "time speed
-            // 0.5" leaves "0.5". float.Parse throws on non-numeric text, and 0 freezes scaled
-            // time.
+            // 0.5" leaves "0.5". float.Parse reads a point as the decimal separator in every
+            // locale, throws on non-numeric text, and 0 freezes scaled time.
             string subStr = inputTxt.Remove(0, "time scale".Length + 1);
-            Time.timeScale = float.Parse(subStr);
+            Time.timeScale = float.Parse(subStr, System.Globalization.CultureInfo.InvariantCulture);
             Console.instance.tempConsoleOutput = "Time scale set to " + Console.colorVariable + subStr + Console.endFormat;
         }
     }

@@ -31,7 +31,7 @@ namespace UnityEngine
         static List<Component> startQueue = new List<Component>();
         static List<Component> deferred = new List<Component>();
         static readonly HashSet<Component> deferredSet = new HashSet<Component>(ReferenceEqualityComparer.Instance);
-        static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
+        internal static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly Dictionary<(Type, string), (MethodInfo m, int args)> messages = new Dictionary<(Type, string), (MethodInfo, int)>();
         static string pendingLoad;
         static bool initDone;

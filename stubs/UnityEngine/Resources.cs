@@ -17,14 +17,10 @@ namespace UnityEngine
         public static Object Load(string path)
         {
             var file = Path.Combine(System.AppContext.BaseDirectory, "Resources", path);
-            if (!File.Exists(file))
-            {
-                var dir = Path.GetDirectoryName(file);
-                var matches = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(file) + ".*") : new string[0];
-                if (matches.Length == 0) return null;
-                file = matches[0];
-            }
-            return new TextAsset(File.ReadAllText(file)) { name = Path.GetFileNameWithoutExtension(file) };
+            var dir = Path.GetDirectoryName(file);
+            var matches = Directory.Exists(dir) ? System.Array.FindAll(Directory.GetFiles(dir), f => Path.GetFileNameWithoutExtension(f) == Path.GetFileName(file)) : new string[0];
+            if (matches.Length == 0) return null;
+            return new TextAsset(File.ReadAllText(matches[0])) { name = Path.GetFileNameWithoutExtension(matches[0]) };
         }
     }
 

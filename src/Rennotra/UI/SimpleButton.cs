@@ -89,7 +89,7 @@ namespace Rennotra.UI
 				if (backgroundImage)
 				{
 					backgroundOutline = backgroundImage.GetComponent<Outline>();
-					backgroundShadow = backgroundImage.GetComponent<Shadow>();
+					backgroundShadow = Array.Find(backgroundImage.GetComponents<Shadow>(), s => !(s is Outline));
 				}
 				if (backgroundShadow)
 				{
@@ -102,7 +102,7 @@ namespace Rennotra.UI
 				foreach (var text in texts)
 				{
 					Outline obj = text.GetComponent<Outline>();
-					Shadow shadow = text.GetComponent<Shadow>();
+					Shadow shadow = Array.Find(text.GetComponents<Shadow>(), s => !(s is Outline));
 
 					if (obj)
 					{
@@ -121,7 +121,7 @@ namespace Rennotra.UI
 				foreach (var img in images)
 				{
 					Outline obj = img.GetComponent<Outline>();
-					Shadow shadow = img.GetComponent<Shadow>();
+					Shadow shadow = Array.Find(img.GetComponents<Shadow>(), s => !(s is Outline));
 
 					if (obj)
 					{
@@ -341,6 +341,11 @@ namespace Rennotra.UI
 				if (backgroundShadow)
 				{
 					backgroundShadow.enabled = currentState.backgroundShadow;
+				}
+
+				if (backgroundOutline)
+				{
+					backgroundOutline.enabled = currentState.backgroundOutline;
 				}
 			}
 
