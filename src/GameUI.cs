@@ -100,7 +100,7 @@ public class GameUI : MonoBehaviour
         Authenticate();
         RefreshMainMenu();
 
-        if ((Random.value < Var.mainMenuLuckyWheelChance && Var.lossCount >= Var.mainMenuLuckyWheelLossCount && Application.isEditor) || SayKit.isRewardedAvailable("ad_rewarded_luckywheel_mainmenu"))
+        if (Random.value < Var.mainMenuLuckyWheelChance && Var.lossCount >= Var.mainMenuLuckyWheelLossCount && (Application.isEditor || SayKit.isRewardedAvailable("ad_rewarded_luckywheel_mainmenu")))
         {
             luckyWheelButton.gameObject.SetActive(true);
         }

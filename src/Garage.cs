@@ -41,7 +41,7 @@ public class Garage : MenuScreen {
     }
 
     public override void Start() {
-        base.Awake();
+        base.Start();
     }
 
     public void Setup() {
@@ -326,6 +326,7 @@ public class Garage : MenuScreen {
     }
 
     IEnumerator CarSelectTutorial(CarListObject carListObject) {
+        selectionClicked = false;
         fading = true;
         yield return new WaitForSecondsRealtime(0.1f);
         content.anchoredPosition = new Vector2(content.anchoredPosition.x, -carListObject.GetComponent<RectTransform>().anchoredPosition.y - 50);

@@ -14,7 +14,7 @@ public class SecretMenu : MonoBehaviour
 
     public void SecretButtonClick ()
     {
-    	if (clickCount <= clicksNeeded)
+    	if (clickCount < clicksNeeded - 1)
     		clickCount ++;
     	else
     	{

@@ -15,7 +15,7 @@ public class UICameraRect : MonoBehaviour
 
 	void LateUpdate()
 	{
-		if (_camera && transform is RectTransform && transform.parent != null || transform.parent is RectTransform)
+		if (_camera && transform is RectTransform && (transform.parent != null || transform.parent is RectTransform))
 		{
 			if (!canvas)
 			{

@@ -357,10 +357,11 @@ public class Var {
         {
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new SaveDataBinder();
-            FileStream file = File.Open(Application.persistentDataPath + Var.dataPathString, FileMode.Open);
-
-            GameData data = (GameData)bf.Deserialize(file);
-            file.Close();
+            GameData data;
+            using (FileStream file = File.Open(Application.persistentDataPath + Var.dataPathString, FileMode.Open))
+            {
+                data = (GameData)bf.Deserialize(file);
+            }
 
             Var.hadSuccessfulLogin = data.hadSuccessfulLogin;
             Var.tutorialComplete = data.tutorialComplete;
@@ -427,6 +428,7 @@ public class Var {
         Var.bestScore = 0;
         Var.lossCount = 0;
         Var.luckyWheelSpins = 0;
+        Var.currentLocationSpawnBonus = 2000f;
         ResetCarsList();
 
         Var.Save();

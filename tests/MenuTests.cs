@@ -151,7 +151,7 @@ public class MenuTests
     public void SecretButton_ShowsTheVersionAfterEnoughClicks()
     {
         TestGame.Fresh();
-        for (int i = 0; i < 10; i++) Assert.DoesNotContain("Version", TestGame.Run("click SecretMenu.SecretButtonClick"));
-        Assert.Contains("Build number:1", TestGame.Run("click SecretMenu.SecretButtonClick", "click SecretMenu.SecretButtonClick"));
+        for (int i = 0; i < 9; i++) Assert.DoesNotContain("Version", TestGame.Run("click SecretMenu.SecretButtonClick"));
+        Assert.Contains("Build number:1", TestGame.Run("click SecretMenu.SecretButtonClick"));
     }
 }

@@ -5,6 +5,7 @@
  * defaults to enabled when its key is absent.
  */
 using System;
+using System.Globalization;
 using UnityEngine;
 
 namespace Rennotra {
@@ -36,8 +37,9 @@ namespace Rennotra {
 
         public static double GetDouble(string key, double defaultValue = 0)
         {
-            // The round-trip format lets a saved double read back as the same value.
-            return double.Parse(PlayerPrefs.GetString(key, defaultValue.ToString("R")));
+            // The round-trip format in the invariant culture lets a saved double read back as the same
+            // value under any locale.
+            return double.Parse(PlayerPrefs.GetString(key, defaultValue.ToString("R", CultureInfo.InvariantCulture)), CultureInfo.InvariantCulture);
         }
 
         public static bool GetBool(string key, bool defaultValue = true)
@@ -46,7 +48,7 @@ namespace Rennotra {
         }
         public static void SetDouble(string key, double d)
         {
-            PlayerPrefs.SetString(key, d.ToString("R"));
+            PlayerPrefs.SetString(key, d.ToString("R", CultureInfo.InvariantCulture));
         }
 
         public static void SetBool(string key, bool b)
