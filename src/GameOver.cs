@@ -107,7 +107,7 @@ public class GameOver : MenuScreen
 
         if (GameLogic.gameState == GameState.Revive)
         {
-            scoreBar.SetValue(Mathf.Lerp(0, 1, Var.score / (float)Var.GetPointsToBeatLevel(Var.currentLevel)));
+            scoreBar.SetValue(Mathf.Lerp(0, 1, Var.score / Var.GetPointsToBeatLevel(Var.currentLevel)));
             scoreNumberText.text = "$ " + (int)Var.score + "/" + Var.GetPointsToBeatLevel(Var.currentLevel);
         }
 
@@ -234,7 +234,7 @@ public class GameOver : MenuScreen
         yield return new WaitForSecondsRealtime(0.3f);
 
         float barPos = 0;
-        var completionPercent = Var.score / (float)Var.scoreToNextLevel;
+        var completionPercent = Var.score / Var.scoreToNextLevel;
         int oldScoreNumber = 0;
         int scoreNumber = 0;
 
@@ -246,7 +246,7 @@ public class GameOver : MenuScreen
         while (barPos <= 1)
         {
             scoreBar.SetValue(Mathf.Lerp(0, completionPercent, barPos));
-            scoreNumber = (int)Mathf.CeilToInt(Var.score * barPos);
+            scoreNumber = Mathf.CeilToInt(Var.score * barPos);
             if (oldScoreNumber != scoreNumber)
             {
                 if (!counterAudioSource.isPlaying) counterAudioSource.Play();
@@ -286,8 +286,6 @@ public class GameOver : MenuScreen
 
         if (GameLogic.gameOverType == GameOverType.Win)
         {
-            string[] args = { (Var.currentLevel + 1).ToString() };
-
             Audio.PlayClip(The.resources.sounds.levelBoardFlash, 1);
             levelPlate.Refresh(Level.State.Completed, true);
         }

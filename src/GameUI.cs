@@ -493,7 +493,6 @@ public class GameUI : MonoBehaviour
 
         float t = 0;
         float oldAlpha = fadeImage.color.a;
-        float alpha = oldAlpha;
 
         while (t < 1)
         {

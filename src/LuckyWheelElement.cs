@@ -23,7 +23,7 @@ public class LuckyWheelElement : MonoBehaviour
         carData = data;
         text.text = data.carName;
 
-        var model = Instantiate(carData.model, carParent);
+        Instantiate(carData.model, carParent);
         GameLogic.SetLayerRecursively(gameObject, 5);
     }
 

@@ -24,7 +24,7 @@ public class NativePopups : MonoBehaviour {
 	}
 	
 	public static void ShowMessagePopup( string title, string description){
-		NativeMessage nativeMessage = new NativeMessage(title, description);
+		new NativeMessage(title, description);
 	}
 
     void OnEnable()

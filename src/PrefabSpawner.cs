@@ -89,7 +89,7 @@ public class PrefabSpawner : MonoBehaviour {
 		// parent and local scale. This GameObject is then destroyed at the end of the frame, and
 		// the returned instance stays usable because it is not its child.
 		if(replace){
-			spawned = Instantiate(trans, transform.position, transform.rotation) as Transform ;
+			spawned = Instantiate(trans, transform.position, transform.rotation);
 			spawned.SetParent(transform.parent);
 			spawned.localScale = transform.localScale;
 			Destroy(gameObject);
@@ -150,7 +150,7 @@ public class PrefabSpawner : MonoBehaviour {
 					break;
 			}
 
-			spawned = Instantiate(trans, pos, rot) as Transform;
+			spawned = Instantiate(trans, pos, rot);
 			
 			// SetParent keeps the world pose, so parenting does not move the instance; scale is
 			// assigned afterwards and so is relative to the new parent.

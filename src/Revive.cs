@@ -22,7 +22,7 @@ public class Revive : MenuScreen
 
     public void Setup()
     {
-        var model = Instantiate(copModel, carParent);
+        Instantiate(copModel, carParent);
         GameLogic.SetLayerRecursively(gameObject, 5);
     }
 
@@ -89,8 +89,8 @@ public class Revive : MenuScreen
         countdownText.text = duration.ToString("F0");
         while (t < 1f)
         {
-            t += Time.deltaTime / (float)duration;
-            int n = Mathf.CeilToInt(Mathf.Lerp((float)duration, 0f, t));
+            t += Time.deltaTime / duration;
+            int n = Mathf.CeilToInt(Mathf.Lerp(duration, 0f, t));
             if (n != oldNumber)
             {
                 countdownText.text = n.ToString("F0");

@@ -681,8 +681,7 @@ public class World : MonoBehaviour
 		RoadsideVehicle vehicle = null;
 		List<RoadsideVehicle> Works = new List<RoadsideVehicle>();
 
-		List<RoadsideVehicle> list = roadsideVehiclePool.Cast<RoadsideVehicle>().ToList();
-		foreach (RoadsideVehicle go in list)
+		foreach (RoadsideVehicle go in roadsideVehiclePool)
 		{
 			if (go != null && !go.gameObject.activeSelf)
 			{

@@ -20,9 +20,7 @@ namespace Rennotra {
         {
             // A missing key yields the current time, while a stored string that is not a whole
             // number makes Convert.ToInt64 throw.
-            long temp = Convert.ToInt64(PlayerPrefs.GetString(sourceString, CurrentBinaryTimeString()));
-            DateTime outDate = DateTime.FromBinary(temp);
-            return outDate;
+            return DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString(sourceString, CurrentBinaryTimeString())));
         }
 
         static public string CurrentBinaryTimeString()

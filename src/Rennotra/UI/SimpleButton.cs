@@ -86,11 +86,8 @@ namespace Rennotra.UI
 			//Shadow components
 			if (backgroundImage)
 			{
-				if (backgroundImage)
-				{
-					backgroundOutline = backgroundImage.GetComponent<Outline>();
-					backgroundShadow = Array.Find(backgroundImage.GetComponents<Shadow>(), s => !(s is Outline));
-				}
+				backgroundOutline = backgroundImage.GetComponent<Outline>();
+				backgroundShadow = Array.Find(backgroundImage.GetComponents<Shadow>(), s => !(s is Outline));
 				if (backgroundShadow)
 				{
 					backgroundShadowOffset = backgroundShadow.effectDistance;

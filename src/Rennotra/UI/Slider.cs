@@ -59,7 +59,7 @@ namespace Rennotra.UI
                 Vector2 anchoredPos;
 				// The pointer is converted into sliderRect's local space, so the result is
 				// measured from its pivot.
-				RectTransformUtility.ScreenPointToLocalPointInRectangle(sliderRect, (Vector2)Input.mousePosition, rootCanvas.worldCamera, out anchoredPos);
+				RectTransformUtility.ScreenPointToLocalPointInRectangle(sliderRect, Input.mousePosition, rootCanvas.worldCamera, out anchoredPos);
 
                 //Calculate normalized value
                 switch (direction)

@@ -30,7 +30,7 @@ namespace Rennotra.UI
 		public static Vector2 WorldToCanvas(RectTransform rect, Vector3 target, RectTransform canvasRect, bool clampInView = false)
 		{
 			Vector2 anchor = rect.sizeDelta * 0.5f;
-			Vector2 pos = (Vector2)Camera.main.WorldToViewportPoint(target);
+			Vector2 pos = Camera.main.WorldToViewportPoint(target);
 			
 			float hS = canvasRect.sizeDelta.y;
 			float wS = canvasRect.sizeDelta.x;
