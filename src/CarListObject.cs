@@ -136,13 +136,13 @@ public class CarListObject : MonoBehaviour
 
     IEnumerator ScaleEarnings()
     {
-        float val = 0;
+        float t = 0;
 
-        while (val < 1)
+        while (t < 1)
         {
-            val += Time.unscaledDeltaTime * 3.5f;
+            t += Time.unscaledDeltaTime * 3.5f;
 
-            parkingBonusText.rectTransform.localScale = Vector3.one * The.gameUI.scoreScaleCurve.Evaluate(val);
+            parkingBonusText.rectTransform.localScale = Vector3.one * The.gameUI.scoreScaleCurve.Evaluate(t);
 
             yield return null;
         }
@@ -154,18 +154,18 @@ public class CarListObject : MonoBehaviour
 
         if (unlocked == false) return;
 
-        bool val = false;
+        bool selected = false;
 
         foreach (SaveCar item in Var.selectedCars)
         {
             if (data.carName == item.carName)
             {
-                val = true;
+                selected = true;
                 break;
             }
         }
 
-        inPoolSelected = val;
+        inPoolSelected = selected;
     }
 
     public void Click()

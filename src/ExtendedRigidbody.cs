@@ -57,16 +57,16 @@ public class ExtendedRigidbody : MonoBehaviour
                 // Audio
                 if (feedback.sounds.Length > 0)
                 {
-                    var audioSource = Audio.PlayClipAt(feedback.sounds[UnityEngine.Random.Range(0, feedback.sounds.Length)], contact.point, 1f, 1f, true);
+                    var sound = Audio.PlayClipAt(feedback.sounds[UnityEngine.Random.Range(0, feedback.sounds.Length)], contact.point, 1f, 1f, true);
 
-                    if (audioSource)
+                    if (sound)
                     {
                         // Louder for harder hits: an impact of 3 with volume 0.5 gives 1.5.
-                        audioSource.volume = impact * feedback.volume;
+                        sound.volume = impact * feedback.volume;
                         // This gives a pitch in [1 - randomPitch, 1 + randomPitch]; randomPitch
                         // 0.2 gives 0.8 to 1.2.
-                        audioSource.source.pitch = 1f + (-1f + UnityEngine.Random.value * 2f) * feedback.randomPitch;
-                        audioSource.source.minDistance = 4;
+                        sound.source.pitch = 1f + (-1f + UnityEngine.Random.value * 2f) * feedback.randomPitch;
+                        sound.source.minDistance = 4;
                     }
                 }
 

@@ -51,7 +51,7 @@ public class GameOver : MenuScreen
 
     bool buttonsPressed = false;
 
-    Coroutine gameOverCorountine;
+    Coroutine gameOverCoroutine;
     LevelPlate levelPlate;
 
     public override void Open(bool useAnimation = true, bool setPreviousMenu = true)
@@ -103,7 +103,7 @@ public class GameOver : MenuScreen
             star.transform.parent.GetComponent<Image>().sprite = starEmpty;
         }
 
-        if (gameOverCorountine != null) StopCoroutine(gameOverCorountine);
+        if (gameOverCoroutine != null) StopCoroutine(gameOverCoroutine);
 
         if (GameLogic.gameState == GameState.Revive)
         {
@@ -112,7 +112,7 @@ public class GameOver : MenuScreen
         }
 
 
-        if (GameLogic.gameState == GameState.GameOver) gameOverCorountine = StartCoroutine(GameOverSequence());
+        if (GameLogic.gameState == GameState.GameOver) gameOverCoroutine = StartCoroutine(GameOverSequence());
 
     }
 
@@ -238,7 +238,7 @@ public class GameOver : MenuScreen
         int oldScoreNumber = 0;
         int scoreNumber = 0;
 
-        int starsRecieved = 0;
+        int starsReceived = 0;
         if (Var.score >= Var.scoreToNextLevel) Var.stars = 3;
         else Var.stars = 0;
 
@@ -258,10 +258,10 @@ public class GameOver : MenuScreen
 
             for (int i = 0; i < stars.Length; i++)
             {
-                if (completionPercent * barPos >= Var.starPercentages[i] && i == starsRecieved && !stars[i].activeSelf)
+                if (completionPercent * barPos >= Var.starPercentages[i] && i == starsReceived && !stars[i].activeSelf)
                 {
                     stars[i].SetActive(true);
-                    starsRecieved++;
+                    starsReceived++;
 
                     if (GameLogic.gameState == GameState.GameOver)
                     {
@@ -388,8 +388,8 @@ public class GameOver : MenuScreen
             reviveNoThanksBtn.gameObject.SetActive(true);
             sayPromo.gameObject.SetActive(false);
 
-            var acudioSource = GetComponent<AudioSource>();
-            acudioSource.Play();
+            var audioSource = GetComponent<AudioSource>();
+            audioSource.Play();
 
             car.transform.localPosition = new Vector3(0, 0, 0);
             var t = carHolder.transform.DOLocalRotate(new Vector3(0, -360, 0), 5f, RotateMode.LocalAxisAdd);

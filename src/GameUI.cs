@@ -374,7 +374,7 @@ public class GameUI : MonoBehaviour
         blockerCoroutine = StartCoroutine(CloseBlocker());
     }
 
-    bool clikedSocialButton = false;
+    bool clickedSocialButton = false;
 
     public void FacebookButton()
     {
@@ -395,7 +395,7 @@ public class GameUI : MonoBehaviour
     {
         Application.OpenURL(appLink);
 
-        clikedSocialButton = true;
+        clickedSocialButton = true;
 
         ShowBlocker("Contacting social network...");
 
@@ -439,9 +439,9 @@ public class GameUI : MonoBehaviour
 
     void OnApplicationPause() // detect play returning from social app
     {
-        if (clikedSocialButton)
+        if (clickedSocialButton)
         {
-            clikedSocialButton = false;
+            clickedSocialButton = false;
             launchedApp = true;
         }
 
@@ -458,33 +458,33 @@ public class GameUI : MonoBehaviour
             StopCoroutine(fadeCoroutine);
         }
 
-        float a;
-        float b;
+        float goalAlpha;
+        float startAlpha;
         switch (fadeGoal)
         {
             case FadeGoal.Black:
-                a = 1;
-                b = 0;
+                goalAlpha = 1;
+                startAlpha = 0;
                 break;
             case FadeGoal.Game:
-                a = 0;
-                b = 1;
+                goalAlpha = 0;
+                startAlpha = 1;
                 break;
             default:
-                a = 0;
-                b = fadeImage.color.a;
+                goalAlpha = 0;
+                startAlpha = fadeImage.color.a;
                 break;
         }
 
         if (force)
         {
             Color fadeImageColor = fadeImage.color;
-            fadeImageColor.a = b;
+            fadeImageColor.a = startAlpha;
             fadeImage.color = fadeImageColor;
         }
 
 
-        fadeCoroutine = StartCoroutine(FadeSequence(a, duration));
+        fadeCoroutine = StartCoroutine(FadeSequence(goalAlpha, duration));
     }
 
     IEnumerator FadeSequence(float goalAlpha, float duration)

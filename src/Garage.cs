@@ -127,7 +127,7 @@ public class Garage : MenuScreen {
     public IEnumerator SelectCard(CarListObject obj, bool isTutorial = false) {
         if (!fading) {
             The.garage.clickedCar = obj;
-            ShakeSeletedCars(true, isTutorial);
+            ShakeSelectedCars(true, isTutorial);
             fading = true;
             Audio.PlayClip(The.resources.sounds.carSlideToGarage);
             selectFadeBG.gameObject.SetActive(true);
@@ -159,7 +159,7 @@ public class Garage : MenuScreen {
 
     public IEnumerator DeselectCard() {
         if (!fading) {
-            ShakeSeletedCars(false);
+            ShakeSelectedCars(false);
             fading = true;
             selectFadeBG.gameObject.SetActive(true);
             var startPos = tempCard.transform.position;
@@ -186,7 +186,7 @@ public class Garage : MenuScreen {
     public IEnumerator ChangeSelectedCards(CarListObject obj) {
         if (!fading) {
             selectionClicked = true;
-            ShakeSeletedCars(false);
+            ShakeSelectedCars(false);
             fading = true;
             carListObjects = new List<CarListObject>(); // doesnt get destroyed
             PopupateCarList();
@@ -258,7 +258,7 @@ public class Garage : MenuScreen {
         }
     }
 
-    void ShakeSeletedCars(bool shake, bool isTutorial = false) {
+    void ShakeSelectedCars(bool shake, bool isTutorial = false) {
         if (isTutorial) {
             foreach (var item in selectedCarListObjects) {
                 if (item.data == null) {

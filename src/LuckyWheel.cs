@@ -131,11 +131,11 @@ public class LuckyWheel : MenuScreen
                         {
                             car.carsOwned += 1; 
 
-                            foreach(var passengerCar in Var.selectedCars)
+                            foreach(var selectedCar in Var.selectedCars)
                             {
-                                if (chosenCar.skin.carName == passengerCar.carName)
+                                if (chosenCar.skin.carName == selectedCar.carName)
                                 {
-                                    passengerCar.carsOwned += 1;
+                                    selectedCar.carsOwned += 1;
                                 }
                             }
 

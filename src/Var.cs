@@ -223,7 +223,7 @@ public class Var {
 
 
     //Randomize between min and max values
-    public static float SetSideVehicleChance(int currentlvl = -1)
+    public static float GetSideVehicleChance(int currentlvl = -1)
     {
         if (currentlvl == -1)
             currentlvl = Var.currentLevel;

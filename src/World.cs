@@ -95,7 +95,7 @@ public class World : MonoBehaviour
 	{
 		Var.parkingSpotSize = Var.GetParkingSpotSize();
 		SetEnvironment(GetCurrentEnvironment());
-		Var.sideVehicleChance = Var.SetSideVehicleChance();
+		Var.sideVehicleChance = Var.GetSideVehicleChance();
 		RegenerateWorld();
 	}
 
@@ -465,7 +465,7 @@ public class World : MonoBehaviour
 			}
 		}
 
-		int temp = 0;
+		int cumulativeWeight = 0;
 
 		// Get random number between 0 and total weights
 		int rand = UnityEngine.Random.Range(0, totalWeights);
@@ -473,9 +473,9 @@ public class World : MonoBehaviour
 		{
 			if (!spot.created)
 			{
-				temp += spot.spawnWeight;
+				cumulativeWeight += spot.spawnWeight;
 
-				if (rand < temp)
+				if (rand < cumulativeWeight)
 				{
 					return spot;
 				}
@@ -485,7 +485,7 @@ public class World : MonoBehaviour
 		return null;
 	}
 
-	GameObject SpwanCurbPiece(Vector3 pos)
+	GameObject SpawnCurbPiece(Vector3 pos)
 	{
 		return null;
 	}

@@ -34,18 +34,18 @@ namespace Rennotra
             }
 
             bool canExecute = false;
-            foreach (var name in name)
+            foreach (var alias in name)
             {
                 if (startsWith)
                 {
-                    if (inputTxt.StartsWith(name + " "))
+                    if (inputTxt.StartsWith(alias + " "))
                     {
                         canExecute = true;
                     }
                 }
                 else
                 {
-                    if (name == inputTxt)
+                    if (alias == inputTxt)
                     {
                         canExecute = true;
                     }

@@ -98,12 +98,12 @@ namespace Rennotra.UI
 			{
 				foreach (var text in texts)
 				{
-					Outline obj = text.GetComponent<Outline>();
+					Outline outline = text.GetComponent<Outline>();
 					Shadow shadow = Array.Find(text.GetComponents<Shadow>(), s => !(s is Outline));
 
-					if (obj)
+					if (outline)
 					{
-						textOutlines.Add(obj);
+						textOutlines.Add(outline);
 					}
 
 					if (shadow)
@@ -117,12 +117,12 @@ namespace Rennotra.UI
 			{
 				foreach (var img in images)
 				{
-					Outline obj = img.GetComponent<Outline>();
+					Outline outline = img.GetComponent<Outline>();
 					Shadow shadow = Array.Find(img.GetComponents<Shadow>(), s => !(s is Outline));
 
-					if (obj)
+					if (outline)
 					{
-						imageOutlines.Add(obj);
+						imageOutlines.Add(outline);
 					}
 
 					if (shadow)
