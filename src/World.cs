@@ -6,13 +6,13 @@ using UnityEngine.Serialization;
 
 public class World : MonoBehaviour
 {
-	[HeaderAttribute("Environment")]
+	[Header("Environment")]
 	[Reorderable]
 	public Environment[] environments; // All the environments that can spawn in the level
 	public Light sunLight;
 	public Material parkingLineMat;
 
-	[HeaderAttribute("Prefabs")]
+	[Header("Prefabs")]
 	public GeneratedObject[] obtrusiveSigns;
 	public RoadPiece defaultRoadPiece; // Road piece without decorations
 
@@ -26,7 +26,7 @@ public class World : MonoBehaviour
 	public VariableLengthTile tramLane;
 	public VariableLengthTile busLane;
 
-	[HeaderAttribute("Physics")]
+	[Header("Physics")]
 	public LayerMask solidLayers;
 
 	public LayerMask liquidLayers;
