@@ -54,7 +54,7 @@ public class Var {
     public static float defaultParkingSpaceBuffer = 1f;
 
     public static float locationSpawnBonus = 2000f;
-    public static float currentLocationSpawnBonus = 2000f;
+    public static float currentLocationSpawnBonus = locationSpawnBonus;
     public static float allowedParkingError = 0.4f;
 
     public static string iOSLeaderboard = "YOUR_IOS_LEADERBOARD_ID";
@@ -428,7 +428,7 @@ public class Var {
         Var.bestScore = 0;
         Var.lossCount = 0;
         Var.luckyWheelSpins = 0;
-        Var.currentLocationSpawnBonus = 2000f;
+        Var.currentLocationSpawnBonus = Var.locationSpawnBonus;
         ResetCarsList();
 
         Var.Save();
